@@ -1,0 +1,43 @@
+/*
+ * Persists and reads the single ApplicationSettings row with ID 1 and lists organisations, all
+ * through DataService SQL.
+ */
+using CalveLix.Data;
+using CalveLix.Shared.Forms;
+using CalveLix.Shared.Models.SharedLmvTM;
+using System.Collections.Generic;
+
+namespace CalveLix.Data.LMV
+{
+    public static class LMVUtil
+    {
+        public static void UpdateApplicationSettings(ApplicationSettings helper)
+        {
+            // Values are formatted straight into the SQL, and a null GroupBy or CurrentOrg is
+            // written as 0 through GetValueOrDefault.
+            DataService.ExecuteNonQuery(string.Format("UPDATE ApplicationSettings SET Site = {0}, Area = {1}, Building = {2}, GroupBy = {3}, ExpandCollapse = {4}, CompleteTask = {5}, OrderBy = {6}, CurrentOrg = {7} WHERE ID = 1",
+                helper.Site, helper.Area, helper.Building, helper.GroupBy.GetValueOrDefault(), helper.ExpandCollapse, helper.CompleteTask, helper.OrderBy, helper.CurrentOrg.GetValueOrDefault()));
+        }
+
+        public static ApplicationSettings ApplicationSetting
+        {
+            get
+            {
+                // Reads the row afresh from the database on every access, and nothing is cached
+                // here.
+                return DataService.ReadByPrimaryId<ApplicationSettings>(1);
+            }
+        }
+
+        public static List<Org> Orgs
+        {
+            get
+            {
+                var res = DataService.ExecuteQuery<Org>("SELECT OrgID, CompanyName FROM Org");
+
+                // Returns an empty list rather than null when the query yields nothing.
+                return res ?? new List<Org>();
+            }
+        }
+    }
+}

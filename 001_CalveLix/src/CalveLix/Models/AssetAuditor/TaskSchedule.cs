@@ -1,0 +1,9 @@
+namespace CalveLix.Models.AssetAuditor
+{
+    public class TaskSchedule
+    {
+        public string Started { get; set; }
+
+        public string Completed { get; set; }
+    }
+}

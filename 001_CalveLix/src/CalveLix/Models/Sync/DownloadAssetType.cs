@@ -1,0 +1,7 @@
+namespace CalveLix.Models.Sync
+{
+    public class DownloadAssetType : AssetType
+    {
+        public AssetObservation[] Observations { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalveLix.Models.Sync
+{
+    public class DownloadMapEntityBuilding : MapEntity
+    {
+        public DownloadBuilding Building { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * Entry subclass with no added members, giving a distinct type for styling or renderers.
+ */
+using Xamarin.Forms;
+
+namespace CalveLix.Shared.Forms
+{
+    public class BorderLessEntry : Entry
+    {
+        public BorderLessEntry()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CalveLix.Shared.Models.Manager.JavaScript
+{
+    public class Download
+    {
+        public Guid NotificationId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace CalveLix.Shared.Models.Manager.JavaScript
+{
+    public class ScormResultBase
+    {
+        [JsonProperty("cmi.suspend_data")]
+        public string Result { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace CalveLix.Shared.Models.Manager
+{
+    public class Training
+    {
+        public int CourseId { get; set; }
+        public string CourseTitle { get; set; }
+        public string AssignedBy { get; set; }
+        public string RenewalPeriodName { get; set; }
+        public string CourseTypeName { get; set; }
+        public string RenewalDate { get; set; }
+        public string CompletionDate { get; set; }
+        public string Result { get; set; }
+    }
+}

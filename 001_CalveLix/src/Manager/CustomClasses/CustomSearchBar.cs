@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Manager.CustomClasses
+{
+    public class CustomSearchBar : SearchBar
+    {
+        public CustomSearchBar()
+        {
+        }
+    }
+}

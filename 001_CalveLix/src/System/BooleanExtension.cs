@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace System
+{
+    public static class BooleanExtension
+    {
+        public static string ToJson(this bool bl)
+        {
+            return JsonConvert.SerializeObject(bl);
+        }
+
+    }
+}

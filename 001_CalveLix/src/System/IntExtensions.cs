@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace System
+{
+    public static class IntExtensions
+    {
+        public static string ToJson(this int intt)
+        {
+            return JsonConvert.SerializeObject(intt);
+        }
+
+    }
+}
