@@ -10,8 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CalveLix.Shared.Forms.Interfaces;
-using CalveLix.Shared.Forms.Common;
-using CalveLix.Shared.Forms.Common.Theme;
 using Xamarin.Forms;
 using CalveLix.Shared.Data;
 using CalveLix.Shared.Forms.Components.Accounts.Views;

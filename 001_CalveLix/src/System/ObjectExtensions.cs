@@ -4,7 +4,7 @@ namespace System
 {
     public static class ObjectExtensions
     {
-        public static string ConvertToJson(object obj)
+        public static string ConvertToJson(this object obj)
         {
             return JsonConvert.SerializeObject(obj);
         }

@@ -1,5 +1,6 @@
 namespace CalveLix.Data
 {
+  using System;
   using System.Collections.Generic;
   using System.Linq;
 

@@ -12,6 +12,8 @@ using CalveLix.Models.Sync;
 using CalveLix.Shared.Data.SharedLmvTM;
 using System.IO;
 using System.Text;
+using AssetRequest = CalveLix.Shared.Models.LMV.AssetRequest;
+using UploadAsset = CalveLix.Shared.Models.LMV.UploadAsset;
 
 namespace CalveLix.Data
 {

@@ -4,7 +4,7 @@ using CalveLix.Shared.Api;
 using CalveLix.Shared.Data;
 using CalveLix.Shared.Forms.Interfaces;
 using CalveLix.Shared.Models.Manager;
-using CalveLix.Shared.Models.Manager.Data;
+using CalveLix.Shared.Data.Manager;
 using Plugin.FirebasePushNotification;
 using Xamarin.Essentials;
 

@@ -31,14 +31,14 @@ namespace CalveLix.Shared.Api
         {
             // PersonID comes from AppSettings.LocalUser, so a local user must be set first.
             // PersonID 42 and courseId 7 give "training/iscoursecomplete?PersonID=42&CourseID=7".
-            return await RESTService.CallAsync<bool>(RequestType.GET, string.Format(WEBMETHOD_ISCOURSECOMPLETE, AppSettings.LocalUser.PersonID, courseId), serverUrl: AppSettings.AppSpecificConfig.ElearningUrl);
+            return await RESTService.CallAsync<bool>(RequestType.GET, string.Format(WEBMETHOD_ISCOURSECOMPLETE, AppSettings.LocalUser.PersonID, courseId), server: AppSettings.AppSpecificConfig.ElearningUrl);
         }
 
         private static async Task<ServiceResponse<bool>> CanConnect()
         {
             // The probe goes to the e-learning server, not to the server the other calls here use
             // by default.
-            return await RESTService.CallAsync<bool>(RequestType.GET, WEBMETHOD_CANCONNECT, serverUrl: AppSettings.AppSpecificConfig.ElearningUrl);
+            return await RESTService.CallAsync<bool>(RequestType.GET, WEBMETHOD_CANCONNECT, server: AppSettings.AppSpecificConfig.ElearningUrl);
         }
 
         public static async Task<bool> SendCompletedCourseAsync(Guid token, int courseId, string trace)

@@ -1,13 +1,10 @@
 using CalveLix.Data;
 using CalveLix.Shared.Models;
 using CalveLix.Shared.Models.Manager;
-using CalveLix.Shared.Services.Manager;
-using CalveLix.Shared.Services.Manager.Serialisers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Essentials;
-using static CalveLix.Shared.Services.SharedLmvTM.SharedSyncService;
 
 namespace CalveLix.Shared.Data
 {

@@ -1,8 +1,8 @@
 /*
  * Holds per-install app details and maps the selected environment to the addresses of the API,
  * file viewer, e-learning, manager and LIMS services. Each URL property is recomputed on every
- * read by a switch on EnvName, so changing EnvName changes all five addresses at once. Any EnvName
- * value outside DEV, DT, QA and LIVE resolves to the DT address for every service.
+ * read by a switch on EnvName, so changing EnvName changes all five addresses at once, unless
+ * ServerUrl is set. Any EnvName value outside DEV, DT, QA and LIVE resolves to the DT address for every service.
  */
 namespace CalveLix.Shared.Environment
 {
@@ -48,12 +48,16 @@ namespace CalveLix.Shared.Environment
         /// <summary>
         /// Computed on each access, so it always reflects the current EnvName.
         /// </summary>
-        public string ApiUrl => GetApiUrl();
+        public string ApiUrl => ServerUrl ?? GetApiUrl();
         public string ApiKey { get; set; }
-        public string FileViewerUrl => GetViewerUrl();
-        public string ElearningUrl  => GetElearningUrl();
-        public string LIMSUrl => GetLIMSUrl();
-        public string ManagerUrl => GetManagerUrl();
+        public string FileViewerUrl => ServerUrl ?? GetViewerUrl();
+        public string ElearningUrl  => ServerUrl ?? GetElearningUrl();
+        public string LIMSUrl => ServerUrl ?? GetLIMSUrl();
+        public string ManagerUrl => ServerUrl ?? GetManagerUrl();
+        /// <summary>
+        /// When set, one server answers for every service in place of EnvName's addresses.
+        /// </summary>
+        public string ServerUrl { get; set; }
 
 
         /// <summary>

@@ -13,5 +13,6 @@ namespace CalveLix.Shared.Logging
         Error,
         Fatal,
         None,
+        Off,
     }
 }

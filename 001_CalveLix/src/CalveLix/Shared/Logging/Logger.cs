@@ -75,10 +75,9 @@ namespace CalveLix.Shared.Logging
         }
 
         /// <summary>
-        /// Assigning only stores the value in _loggingLevel; SetLogLevels is called only from the
-        /// static constructor.
+        /// Assigning stores the value in _loggingLevel and recomputes the flags.
         /// </summary>
-        public static LogLevel LogLevel { get => _loggingLevel; set => _loggingLevel = value; }
+        public static LogLevel LogLevel { get => _loggingLevel; set { _loggingLevel = value; SetLogLevels(); } }
         public static void LogError(string className, string methodName, string message, params object[] args)
         {
             if (!IsErrorLogAllowed)

@@ -18,6 +18,8 @@ namespace CalveLix.Shared.Network
     {
         NoNetwork = 0,
         WiFi = 1,
-        Mobile = 2
+        Mobile = 2,
+        NoConnection = NoNetwork,
+        NotReachable = NoNetwork
     }
 }

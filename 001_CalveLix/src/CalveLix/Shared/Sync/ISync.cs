@@ -21,7 +21,8 @@ namespace CalveLix.Shared.Sync
         Downloading = 2,
         NotAllowed = 3,
         CannotConnect = 4,
-        Error = 5
+        Error = 5,
+        Success = UpToDate
     }
 
     public interface ISyncData<T>

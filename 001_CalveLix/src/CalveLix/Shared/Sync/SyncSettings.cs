@@ -1,3 +1,4 @@
+using CalveLix.Shared.Data;
 using CalveLix.Shared.Api.Base;
 using CalveLix.Shared.Network;
 using System;

@@ -118,7 +118,7 @@ namespace CalveLix.Shared.Sync
                         {
                             // remove the upload data
                             Logger.LogInfo(CLASSNAME, "UploadSync", "Data uploaded successfully, clearing local data");
-                            Logger.MessageTaskLogger(LogLevel.Information, CLASSNAME, "UploadSync", uitem?.Task?.TaskID ?? default(int), $"ErrorCode : {result.ErrorCode}_" + uitem.ToJson());
+                            Logger.MessageTaskLogger(LogLevel.Info, CLASSNAME, "UploadSync", uitem?.Task?.TaskID ?? default(int), $"ErrorCode : {result.ErrorCode}_" + uitem.ToJson());
                             TMSyncData.DeleteUploadItemData(uitem);
                             TMSyncData.DeleteAssociatedFiles(uitem);
                         }

@@ -123,7 +123,7 @@ namespace CalveLix.Shared.Api.IncidentManager
                                 if (Sync.SyncService.Instance.CurrentItemId == null || Convert.ToInt32(Sync.SyncService.Instance.CurrentItemId) != uploadItem.IncidentID)
                                 {
                                     Logger.LogInfo(CLASSNAME, "UploadSync", "Data uploaded successfully, clearing local data");
-                                    Logger.MessageTaskLogger(LogLevel.Information, CLASSNAME, "UploadSync", uploadItem.IncidentID, "ErrorCode : " + result.ErrorCode + "_" + uploadItem.ToJson());
+                                    Logger.MessageTaskLogger(LogLevel.Info, CLASSNAME, "UploadSync", uploadItem.IncidentID, "ErrorCode : " + result.ErrorCode + "_" + uploadItem.ToJson());
                                     IMSyncData.DeleteUploadItemData(uploadItem.IncidentID);
                                     IMSyncData.DeleteAssociatedFiles(uploadItem);
                                 }

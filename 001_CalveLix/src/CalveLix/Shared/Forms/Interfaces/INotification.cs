@@ -1,4 +1,3 @@
-using Plugin.FirebasePushNotification;
 
 namespace CalveLix.Shared.Forms.Interfaces
 {

@@ -9,6 +9,7 @@
 using System;
 using System.Windows.Input;
 using CalveLix.Shared.Api;
+using CalveLix.Shared.Network;
 using CalveLix.Shared.Forms.Components.Accounts.Views;
 using CalveLix.Shared.Forms.Interfaces;
 using Xamarin.Forms;

@@ -11,6 +11,7 @@ using CalveLix.Shared.Forms.Interfaces;
 using System;
 using System.Windows.Input;
 using Xamarin.Forms;
+using CalveLix.Shared.Network;
 
 namespace CalveLix.Shared.Forms.ViewModels
 {

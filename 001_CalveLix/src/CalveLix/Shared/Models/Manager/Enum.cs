@@ -34,6 +34,7 @@ namespace CalveLix.Shared.Models.Manager
 
     public enum NotificationType
     {
+        Unknown = 0,
         Course = 1,
         Qualification = 2,
         Report = 3,

@@ -2,7 +2,6 @@
 
 using System;
 using System.Threading.Tasks;
-using Autofac;
 using CalveLix.Shared.Forms.Components.Alerts;
 using CalveLix.Shared.Forms.CustomClasses;
 using CalveLix.Shared.Forms.Interfaces;
