@@ -27,7 +27,7 @@ namespace Manager.Views
             {
                 base.OnAppearing();
                 TrainingPageViewModel.LoadDataAction();
-                MainMasterDetailPageViewModel.ClearActions();
+                MainMasterDetailPageViewModel.ClearActions(false);
                 if(Xamarin.Forms.PlatformConfiguration.iOSSpecific.SearchBar.GetSearchBarStyle(searchBar.On<Xamarin.Forms.PlatformConfiguration.iOS>()) == Xamarin.Forms.PlatformConfiguration.iOSSpecific.UISearchBarStyle.Default)
                     Xamarin.Forms.PlatformConfiguration.iOSSpecific.SearchBar.SetSearchBarStyle(searchBar.On<Xamarin.Forms.PlatformConfiguration.iOS>(), Xamarin.Forms.PlatformConfiguration.iOSSpecific.UISearchBarStyle.Minimal);
             }

@@ -97,7 +97,7 @@ namespace CalveLix.Shared.Data
         {
             if(courseId == 0)
             {
-                var authResult = DataService.ExecuteScalar<IntCast>($"SELECT CourseId AS PropInt FROM CourseAuthorization WHERE AuthorizationToken = '{authorizationToken}' ");
+                var authResult = DataService.ExecuteQuery<IntCast>($"SELECT CourseId AS PropInt FROM CourseAuthorization WHERE AuthorizationToken = '{authorizationToken}' ")?.FirstOrDefault();
                 if (authResult != null)
                 {
                     courseId = authResult.PropInt;

@@ -80,9 +80,9 @@ namespace CalveLix.Shared.Forms.Components.WebView
             {
                 if (converted.Data.Trace.ToLower().Contains(checkString.ToLower()))
                 {
-                    // The trace text itself is parsed as a ScormResult, and its IsPassed value
-                    // decides between Passed and Failed.
-                    var traceResult = JsonConvert.DeserializeObject<ScormResult>(converted.Data.Trace);
+                    // The result kept in the trace's "cmi.suspend_data" is parsed as a ScormResult,
+                    // and its IsPassed value decides between Passed and Failed.
+                    var traceResult = converted.Data.ScormResult;
                     TrainingData.UpdateCourseAuthorization(converted.Data.Authorization, traceResult.IsPassed ? UserCourseStatus.Passed : UserCourseStatus.Failed);
                     TrainingData.CourseCompleted(converted.Data.CourseId);
                     // Up to three upload attempts run back to back with no delay. For example, one
