@@ -1,0 +1,18 @@
+CREATE TABLE Account (PersonID INTEGER PRIMARY KEY, OrgID INTEGER, Email TEXT, PEncrypted TEXT, Salutation TEXT, FullName TEXT, Address TEXT, Country TEXT, Postcode TEXT, JobTitle TEXT, LastSignIn TEXT, UserPermissionIDs TEXT, IsLocalAccount INTEGER, CompanyName TEXT, OrgAddress TEXT, OrgPostcode TEXT, OrgCountry TEXT, OrgPhone TEXT, OrgModuleIDs TEXT, Phone TEXT, UniqueNo TEXT, DocumentTypeId INTEGER);
+CREATE TABLE SyncSettings (ID INTEGER PRIMARY KEY, AutoSync INTEGER, WifiOnly INTEGER, LastSyncDate TEXT, NotificationsEnabled INTEGER, SyncFrequencyMins INTEGER);
+INSERT INTO SyncSettings (ID, AutoSync, WifiOnly, LastSyncDate, NotificationsEnabled, SyncFrequencyMins) VALUES (1, 1, 0, NULL, 1, 30);
+CREATE TABLE Task (TaskID INTEGER PRIMARY KEY, EntityID INTEGER, TaskStatusID INTEGER, Priority INTEGER, DueDate TEXT, DueTime TEXT, Started TEXT, Completed TEXT, CompletionComment TEXT, SignatureBase64 TEXT, SignedPerson TEXT);
+CREATE TABLE TaskTrace (TaskID INTEGER, Action TEXT);
+CREATE TABLE Map_Entity (EntityID INTEGER PRIMARY KEY, BuildingID INTEGER, AssetID INTEGER, EntityType TEXT);
+CREATE TABLE Building (BuildingID INTEGER PRIMARY KEY, AddressLine1 TEXT, AddressLine2 TEXT, City TEXT, Postcode TEXT, LongLat TEXT, EntitySchematicID INTEGER);
+CREATE TABLE Entity_Schematic (EntitySchematicID INTEGER PRIMARY KEY, EntitySchematicName TEXT, OrgID INTEGER);
+CREATE TABLE sys_NoAccessReasons (ReasonID INTEGER PRIMARY KEY, ReasonDescription TEXT);
+CREATE TABLE Asset_Space (AssetSpaceID INTEGER PRIMARY KEY, AssetSpaceName TEXT);
+CREATE TABLE Asset_Type (AssetTypeID INTEGER PRIMARY KEY, AssetTypeName TEXT);
+CREATE TABLE Asset_Observation (ObservationID INTEGER PRIMARY KEY, Observation TEXT, ResponseList TEXT, AssetTypeID INTEGER);
+CREATE TABLE Asset (AssetID INTEGER PRIMARY KEY, Name TEXT, Barcode TEXT, BuildingID INTEGER, AssetTypeID INTEGER, AssetSpaceID INTEGER, AssetStatusID INTEGER, Description TEXT, FurtherComments TEXT);
+CREATE TABLE Asset_Response (ResponseID INTEGER PRIMARY KEY, ObservationID INTEGER, Response TEXT, RAGResult TEXT, AssetID INTEGER);
+CREATE TABLE Entity_NoAccess (NoAccessId INTEGER PRIMARY KEY, ReasonId INTEGER, EntityId INTEGER, TimeStamp INTEGER, Comment TEXT);
+CREATE TABLE Entity_Photo (PhotoID INTEGER PRIMARY KEY, EntityID INTEGER, ImageFileName TEXT, ImageExtension TEXT, Timestamp INTEGER, TaskID INTEGER);
+CREATE TABLE Entity_Note (NoteID INTEGER PRIMARY KEY, EntityID INTEGER, Note TEXT, Timestamp INTEGER, TaskID INTEGER);
+CREATE TABLE Entity_Attachment (AttachmentID INTEGER PRIMARY KEY, EntityID INTEGER, AttachmentFileName TEXT, AttachmentFileType TEXT, Timestamp INTEGER);

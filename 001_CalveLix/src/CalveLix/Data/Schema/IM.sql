@@ -1,0 +1,13 @@
+CREATE TABLE Account (PersonID INTEGER PRIMARY KEY, OrgID INTEGER, Email TEXT, PEncrypted TEXT, Salutation TEXT, FullName TEXT, Address TEXT, Country TEXT, Postcode TEXT, JobTitle TEXT, LastSignIn TEXT, UserPermissionIDs TEXT, IsLocalAccount INTEGER, CompanyName TEXT, OrgAddress TEXT, OrgPostcode TEXT, OrgCountry TEXT, OrgPhone TEXT, OrgModuleIDs TEXT, Phone TEXT, UniqueNo TEXT, DocumentTypeId INTEGER);
+CREATE TABLE SyncSettings (ID INTEGER PRIMARY KEY, AutoSync INTEGER, WifiOnly INTEGER, LastSyncDate TEXT, NotificationsEnabled INTEGER, SyncFrequencyMins INTEGER);
+INSERT INTO SyncSettings (ID, AutoSync, WifiOnly, LastSyncDate, NotificationsEnabled, SyncFrequencyMins) VALUES (1, 1, 0, NULL, 1, 30);
+CREATE TABLE Person (PersonID INTEGER PRIMARY KEY, FullName TEXT, Phone TEXT);
+CREATE TABLE Site (SiteID INTEGER PRIMARY KEY, SiteName TEXT, RegionID INTEGER, CountryCode TEXT);
+CREATE TABLE Building (BuildingID INTEGER PRIMARY KEY, BuildingName TEXT, SiteID INTEGER, AddressLine1 TEXT, AddressLine2 TEXT, City TEXT, Postcode TEXT);
+CREATE TABLE sys_IncidentSeverity (SeverityTypeID INTEGER PRIMARY KEY, SeverityTypeName TEXT);
+CREATE TABLE sys_IncidentType (IncidentTypeID INTEGER PRIMARY KEY, IncidentTypeName TEXT);
+CREATE TABLE sys_PersonType (PersonTypeID INTEGER PRIMARY KEY, PersonTypeName TEXT);
+CREATE TABLE sys_CountryCode (CountryCode TEXT PRIMARY KEY, CountryName TEXT);
+CREATE TABLE Incident_Reporting (IncidentID INTEGER PRIMARY KEY, DateOfIncident TEXT, SeverityTypeID INTEGER, RAG TEXT, RegionID INTEGER, BuildingID INTEGER, IncidentTypeID INTEGER, IncidentLocation TEXT, Street TEXT, Town TEXT, CountryCode TEXT, PostCode TEXT, IncidentDesc TEXT, InjuriesSustained TEXT, ReportedByPersonID INTEGER, ReportedDate TEXT, IncidentStatusID INTEGER, FirstAidTreatment TEXT);
+CREATE TABLE Map_Incident_Person (MappingID INTEGER PRIMARY KEY, IncidentID INTEGER, PersonID INTEGER, NonEmployeeName TEXT, NonEmployeePhone TEXT, PersonTypeID INTEGER, Signature TEXT);
+CREATE TABLE Entity_Photo (PhotoID INTEGER PRIMARY KEY, ImageFileName TEXT, ImageExtension TEXT, Timestamp TEXT, IncidentID INTEGER);

@@ -1,0 +1,11 @@
+CREATE TABLE Account (PersonID INTEGER PRIMARY KEY, OrgID INTEGER, Email TEXT, PEncrypted TEXT, Salutation TEXT, FullName TEXT, Address TEXT, Country TEXT, Postcode TEXT, JobTitle TEXT, LastSignIn TEXT, UserPermissionIDs TEXT, IsLocalAccount INTEGER, CompanyName TEXT, OrgAddress TEXT, OrgPostcode TEXT, OrgCountry TEXT, OrgPhone TEXT, OrgModuleIDs TEXT, Phone TEXT, UniqueNo TEXT, DocumentTypeId INTEGER);
+CREATE TABLE SyncSettings (ID INTEGER PRIMARY KEY, AutoSync INTEGER, WifiOnly INTEGER, LastSyncDate TEXT, NotificationsEnabled INTEGER, SyncFrequencyMins INTEGER);
+INSERT INTO SyncSettings (ID, AutoSync, WifiOnly, LastSyncDate, NotificationsEnabled, SyncFrequencyMins) VALUES (1, 1, 0, NULL, 1, 30);
+CREATE TABLE Training (CourseId INTEGER PRIMARY KEY, CourseTitle TEXT, AssignedBy TEXT, RenewalPeriodName TEXT, CourseTypeName TEXT, RenewalDate TEXT, CompletionDate TEXT, Result TEXT);
+CREATE TABLE CourseAuthorization (AuthorizationToken TEXT, CourseId INTEGER, CreatedDatetime INTEGER, UserCourseStatusId INTEGER);
+CREATE TABLE CourseUserLog (AuthorizationToken TEXT, Tag TEXT, CreatedDatetime INTEGER);
+CREATE TABLE UserCourseStatus (AuthorizationToken TEXT PRIMARY KEY, LastUpdateDateTime TEXT);
+CREATE TABLE Notifications (NotificationId TEXT PRIMARY KEY, Title TEXT, Description TEXT, Tag TEXT, CreatedDatetime TEXT, NotificationTypeId INTEGER, JsonAdditionalKeyValuePairs TEXT, AdditionalData TEXT, NotificationLifeTime TEXT);
+CREATE TABLE sys_NotificationContent (NotificationContentID INTEGER PRIMARY KEY, LastUpdateDateTime INTEGER, ContentName TEXT, Body TEXT, HasAdditionalData INTEGER, NotificationTemplateID INTEGER, CreatedDateTime INTEGER);
+CREATE TABLE sys_NotificationTemplate (NotificationTemplateID INTEGER PRIMARY KEY, LastUpdateDateTime INTEGER, TemplateName TEXT, Body TEXT, CreatedDateTime INTEGER);
+CREATE TABLE App_NotificationToken (Token TEXT PRIMARY KEY, CreatedDatetime TEXT);
