@@ -31,7 +31,7 @@ namespace Manager.Droid.CustomRenderers
             {
 
                 Control.RemoveJavascriptInterface("jsBridge");
-                ((CustomHybridWebView)Element).Cleanup();
+                ((CustomHybridWebView)e.OldElement).Cleanup();
             }
             if (e.NewElement != null)
             {

@@ -24,7 +24,7 @@ using Xamarin.Forms;
 
 namespace Manager.Droid.DependancyClasses
 {
-    public class Initialization
+    public partial class Initialization : IInitialization
     {
         private static Initialization _instance;
 
