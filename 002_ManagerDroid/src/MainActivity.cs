@@ -9,6 +9,7 @@ using CalveLix.Shared;
 using CalveLix.Shared.Api;
 using CalveLix.Shared.Environment;
 using CalveLix.Shared.Forms.Interfaces;
+using CalveLix.Shared.Logging;
 using CalveLix.Shared.Models;
 using CalveLix.Shared.Sync;
 using Manager.CommonClass;
@@ -46,6 +47,7 @@ namespace Manager.Droid
         /// <summary>Runs Initialization with the start's settings; sign-out runs it again through IInitialization.Init.</summary>
         internal static void RunInitialization()
         {
+            Logger.LogLevel = LogLevel.Error;
             var env = new ApplicationConfig
             {
                 EnvName = EnvironmentName.LIVE,

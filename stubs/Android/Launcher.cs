@@ -179,7 +179,8 @@ namespace Android
         internal static void Attach(FormsApplication app)
         {
             app.PageAppearing += (s, page) => { Print("page: " + page.GetType().Name); CreateRenderers(page); };
-            app.PropertyChanging += (s, e) => { if (e.PropertyName == nameof(app.MainPage)) Remove(app.MainPage); };
+            // As the platform's new navigation model on a new main page: modal pages over the old one go with it.
+            app.PropertyChanging += (s, e) => { if (e.PropertyName == nameof(app.MainPage)) { var modals = (List<Page>)app.NavigationProxy.ModalStack; modals.ForEach(Remove); modals.Clear(); Remove(app.MainPage); } };
             app.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(app.MainPage)) Show(app.MainPage); };
             app.ModalPushing += (s, e) => Hide(app.NavigationProxy.ModalStack.LastOrDefault() ?? app.MainPage);
             app.ModalPushed += (s, e) => Show(e.Modal);
