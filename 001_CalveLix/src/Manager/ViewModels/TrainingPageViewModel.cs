@@ -478,7 +478,7 @@ namespace Manager.ViewModels
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Course Title", Order= x => x.CourseTitle},
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Course Type", Order= x => x.CourseTypeName},
                                 new ToolbarItemModel{ImagePath="arrow_down.png", MenuText="Due Date", Order= x => !string.IsNullOrEmpty(x.RenewalDate) ? DateTime.ParseExact(x.RenewalDate, "dd/MM/yyyy", null) : DateTime.MinValue},
-                                new ToolbarItemModel{ImagePath= string.Empty, MenuText="Completion Date", Order= x => !string.IsNullOrEmpty(x.RenewalDate) ? DateTime.ParseExact(x.RenewalDate, "dd/MM/yyyy", null) : DateTime.MinValue},
+                                new ToolbarItemModel{ImagePath= string.Empty, MenuText="Completion Date", Order= x => !string.IsNullOrEmpty(x.CompletionDate) ? DateTime.ParseExact(x.CompletionDate, new[] { "dd/MM/yyyy", "dd/MM/yyyy HH:mm" }, null, System.Globalization.DateTimeStyles.None) : DateTime.MinValue},
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Status", Order= x => x.Result }
                             };
                 MenuItems = new ObservableCollection<ToolbarItemModel>(l);

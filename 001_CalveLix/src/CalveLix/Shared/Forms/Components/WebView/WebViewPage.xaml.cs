@@ -153,14 +153,14 @@ namespace CalveLix.Shared.Forms.Components.WebView
         {
             try
             {
-                if (webViewSource.GoBack() == false)
-                {
-                    ShowCloseConfirmationAlert();
-                }
-
                 if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                 {
                     Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
+                }
+
+                if (webViewSource.GoBack() == false)
+                {
+                    ShowCloseConfirmationAlert();
                 }
 
                 return true;
