@@ -74,7 +74,7 @@ namespace Manager
             };
         }
 
-        async void Current_OnNotificationOpened(object source, Plugin.FirebasePushNotification.Abstractions.FirebasePushNotificationResponseEventArgs e)
+        static async void Current_OnNotificationOpened(object source, Plugin.FirebasePushNotification.Abstractions.FirebasePushNotificationResponseEventArgs e)
         {
             // Payloads carrying a "profile" key are left alone and never reach routing.
             if (e.Data.ContainsKey("profile"))
@@ -113,7 +113,7 @@ namespace Manager
 
         }
 
-        private void OnNotificationSelected(IDictionary<string, object> data)
+        private static void OnNotificationSelected(IDictionary<string, object> data)
         {
             // The value is formatted to a string before conversion, so a payload value of "3" or 3
             // both become type 3. A missing "NotificationTypeId" key throws.

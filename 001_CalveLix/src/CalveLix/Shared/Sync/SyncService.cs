@@ -87,7 +87,7 @@ namespace CalveLix.Shared.Sync
 
         public async Task RunSynchronizeAsync(bool configureAwait = false)
         {
-            Task.Run(() => InternalSynchronize()).ConfigureAwait(configureAwait);
+            await Task.Run(() => InternalSynchronize()).ConfigureAwait(configureAwait);
         }
 
         public void Dispose()
