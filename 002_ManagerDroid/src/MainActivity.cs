@@ -39,6 +39,8 @@ namespace Manager.Droid
             DependencyService.Register<IDownloadFile, DownloadFileHelper>();
             DependencyService.Register<IFileSystem, FileSystemHelper>();
 
+            // The server's sync alert is shown to the user as a long toast.
+            AppSettings.PushCriticalAlert = message => Device.BeginInvokeOnMainThread(() => DependencyService.Get<INotification>().Alert(message, TSpan.TLong));
             RunInitialization();
             FirebasePushNotificationManager.ProcessIntent(this, Intent);
             LoadApplication(new App());

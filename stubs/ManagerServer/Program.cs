@@ -87,7 +87,7 @@ api.MapPost("MobileManager/GetLatest", async (HttpContext c) =>
     var (me, now) = (Me(c)!, DateTime.Now);
     var items = Arr("Notifications").Where(n => Ids(n).Contains(Pid(me))
         && DateTime.Parse(S(n, "CreatedDatetime")!, CultureInfo.InvariantCulture) is var t && t > since && t <= now).Select(Model).ToList();
-    return Ok(new { MobileNotifications = items, LastSyncDate = now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) });
+    return Ok(new { MobileNotifications = items, Alert = Seed["Alert"], LastSyncDate = now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) });
 });
 
 // E-learning: the course page hands out a token per course run; traces come back with it.

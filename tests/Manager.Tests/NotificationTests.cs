@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Android;
+using CalveLix.Shared;
 using CalveLix.Shared.Forms.Components.Alerts;
 using CalveLix.Shared.Forms.Components.Alerts.Views;
 using CalveLix.Shared.Forms.Components.WebView;
@@ -49,7 +50,9 @@ namespace Manager.Tests
         [Fact]
         public void J15_SyncAfterSignInAtStartUpAndOnTimer_StoresNotificationsAndLastSyncDate()
         {
+            AppSettings.IsAlertShowed = false;
             Assert.Equal(6, SignedIn().NotificationList.Count);
+            Assert.Contains("Mandatory training must be completed by the end of the month", Launcher.Toasts);
             Assert.Equal(6, Sql<int>("SELECT COUNT(*) FROM Notifications"));
             Assert.NotNull(Sql<string>("SELECT LastSyncDate FROM SyncSettings"));
 
