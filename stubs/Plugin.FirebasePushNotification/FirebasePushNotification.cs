@@ -52,9 +52,6 @@ namespace Plugin.FirebasePushNotification
         /// <summary>Hands the data of a notification the user opened to the app.</summary>
         public void RaiseNotificationOpened(IDictionary<string, object> data) =>
             OnNotificationOpened?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data));
-
-        public void RaiseNotificationReceived(IDictionary<string, object> data) =>
-            OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
     }
 
     public static class CrossFirebasePushNotification

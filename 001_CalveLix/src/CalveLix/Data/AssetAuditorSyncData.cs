@@ -59,7 +59,7 @@ namespace CalveLix.Data
 
         DataService.ExecuteNonQuery($"INSERT OR IGNORE INTO Map_Entity (EntityID, BuildingID, EntityType) VALUES ({task.MappedEntityBuilding.EntityID}, {task.MappedEntityBuilding.BuildingID}, 'B');");
 
-        DataService.ExecuteNonQuery($"INSERT OR IGNORE INTO Building (BuildingID, AddressLine1, AddressLine2, City, Postcode, LongLat) VALUES ({task.MappedEntityBuilding.BuildingID}, '{task.MappedEntityBuilding.Building.AddressLine1.OverrideSingleQuote().DefaultSql()}', '{task.MappedEntityBuilding.Building.AddressLine2.OverrideSingleQuote().DefaultSql()}', '{task.MappedEntityBuilding.Building.City.OverrideSingleQuote().DefaultSql()}', '{task.MappedEntityBuilding.Building.PostCode.OverrideSingleQuote().DefaultSql()}', {task.MappedEntityBuilding.Building.LongLat.DefaultSql()});");
+        DataService.ExecuteNonQuery($"INSERT OR IGNORE INTO Building (BuildingID, AddressLine1, AddressLine2, City, Postcode, LongLat) VALUES ({task.MappedEntityBuilding.BuildingID}, '{task.MappedEntityBuilding.Building.AddressLine1.OverrideSingleQuote().DefaultSql()}', '{task.MappedEntityBuilding.Building.AddressLine2.OverrideSingleQuote().DefaultSql()}', '{task.MappedEntityBuilding.Building.City.OverrideSingleQuote().DefaultSql()}', '{task.MappedEntityBuilding.Building.PostCode.OverrideSingleQuote().DefaultSql()}', {(task.MappedEntityBuilding.Building.LongLat?.ToString().Replace('"', '\'')).DefaultSql()});");
       }
     }
 

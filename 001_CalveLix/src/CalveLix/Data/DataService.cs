@@ -111,7 +111,7 @@ namespace CalveLix.Data
 
             using (var connection = new SQLiteConnection(AppSettings.DbPath, true))
             {
-                connection.Delete(deleteObj);
+                connection.Delete<T>(deleteObj);
                 connection.Commit();
             }
         }
@@ -134,7 +134,7 @@ namespace CalveLix.Data
             using (var connection = new SQLiteConnection(AppSettings.DbPath, true))
             {
                 var command = new SQLiteCommand(connection) { CommandText = query };
-                result = command.ExecuteQuery<T>();
+                result = typeof(T).IsPrimitive ? command.ExecuteQueryScalars<T>().ToList() : command.ExecuteQuery<T>();
 
                 if (result == null || result.Any() == false)
                 {

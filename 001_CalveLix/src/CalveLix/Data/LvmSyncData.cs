@@ -63,7 +63,7 @@ namespace CalveLix.Data
             }
             foreach (var entSchem in download.EntitySchematic)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Entity_Schematic (EntitySchematicID, EntitySchematicName, OrgID) VALUES ({entSchem.EntitySchematicID}, '{entSchem.EntitySchematicName.OverrideSingleQuote()}', {entSchem.OrgID});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Entity_Schematic (EntitySchematicID, EntitySchematicName, OrgID) VALUES ({entSchem.EntitySchematicID}, '{entSchem.EntitySchematicName.OverrideSingleQuote()}', {entSchem.OrgID.DefaultSql()});");
             }
             foreach (var reason in download.NoAccessReason)
             {
@@ -71,7 +71,7 @@ namespace CalveLix.Data
             }
             foreach (var assetSpace in download.AssetSpace)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Space (AssetSpaceID, AssetSpaceName, OrgID, AssetAreaID) VALUES ({assetSpace.AssetSpaceID}, '{assetSpace.AssetSpaceName.OverrideSingleQuote()}',{assetSpace.OrgID}, {assetSpace.AssetAreaID});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Space (AssetSpaceID, AssetSpaceName, OrgID, AssetAreaID) VALUES ({assetSpace.AssetSpaceID}, '{assetSpace.AssetSpaceName.OverrideSingleQuote()}',{assetSpace.OrgID.DefaultSql()}, {assetSpace.AssetAreaID});");
             }
             foreach (var assetSample in download.AssetSample)
             {
@@ -80,7 +80,7 @@ namespace CalveLix.Data
 
             foreach (var before in download.AssetType)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Type (AssetTypeID, AssetTypeName, OrgID, AssetCategoryName, AssetCategoryID) VALUES ({before.AssetTypeID}, '{before.AssetTypeName.OverrideSingleQuote()}',{before.OrgID}, '{before.AssetCategoryName.OverrideSingleQuote()}', {before.AssetCategoryID});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Type (AssetTypeID, AssetTypeName, OrgID, AssetCategoryName, AssetCategoryID) VALUES ({before.AssetTypeID}, '{before.AssetTypeName.OverrideSingleQuote()}',{before.OrgID.DefaultSql()}, '{before.AssetCategoryName.OverrideSingleQuote()}', {before.AssetCategoryID.DefaultSql()});");
             }
 
             foreach (var assetArea in download.AssetArea)
@@ -376,7 +376,7 @@ namespace CalveLix.Data
 
                     var responses = DataService.ExecuteQuery<UploadAssetResponse>($"SELECT ar.TaskObsID, Response AS ResponseJson, RagResult FROM Asset_Response ar INNER JOIN Map_TaskObservation mto ON mto.TaskObsID = ar.TaskObsID WHERE TaskID IN ({taskIds}) AND AssetID = {asset.AssetID};");
 
-                    var attributes = DataService.ExecuteQuery<UploadAssetAttributeValue>($"SELECT AttributeValueID, AttributeValue, AssetID FROM Asset_AttributeValue WHERE AssetID = {item.AssetID}");
+                    var attributes = DataService.ExecuteQuery<UploadAssetAttributeValue>($"SELECT AttributeID AS AssetAttributeID, AttributeValue, AssetID FROM Asset_AttributeValue WHERE AssetID = {item.AssetID}");
 
                     var samples = DataService.ExecuteQuery<UploadAssetSample>($"SELECT SampleID, AssetID, AnalysisTypeID, DateOfSample, SampleResultID, DateOfResult FROM Asset_Sample WHERE AssetID = {item.AssetID}");
 

@@ -33,7 +33,8 @@ namespace CalveLix.Data
                     // same file name twice issues an update instead of another insert.
                     DataService.ExecuteUpdate(new EntityPhoto()
                     {
-                        EntityID = id,
+                        PhotoID = id,
+                        EntityID = photo.EntityID,
                         ImageFileName = photo.ImageFileName,
                         ImageExtension = photo.ImageExtension,
                         Timestamp = photo.Timestamp,
@@ -57,10 +58,11 @@ namespace CalveLix.Data
         {
             try
             {
-                // Only these four fields are copied into the update object, so TaskID is not
+                // Only these five fields are copied into the update object, so TaskID is not
                 // carried over.
                 DataService.ExecuteUpdate(new EntityPhoto()
                 {
+                    PhotoID = photo.PhotoID,
                     EntityID = photo.EntityID,
                     ImageFileName = photo.ImageFileName,
                     ImageExtension = photo.ImageExtension,

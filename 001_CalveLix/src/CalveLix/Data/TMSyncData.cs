@@ -63,7 +63,7 @@ namespace CalveLix.Data
 
             foreach (var item in download.EntitySchematic)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Entity_Schematic (EntitySchematicID, EntitySchematicName, OrgID) VALUES ({item.EntitySchematicID}, '{item.EntitySchematicName.OverrideSingleQuote()}', {item.OrgID});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Entity_Schematic (EntitySchematicID, EntitySchematicName, OrgID) VALUES ({item.EntitySchematicID}, '{item.EntitySchematicName.OverrideSingleQuote()}', {item.OrgID.DefaultSql()});");
             }
 
             foreach (var item in download.NoAccessReason)
@@ -73,7 +73,7 @@ namespace CalveLix.Data
 
             foreach (var item in download.AssetSpace)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Space (AssetSpaceID, AssetSpaceName, OrgID, AssetAreaID) VALUES ({item.AssetSpaceID}, '{item.AssetSpaceName.OverrideSingleQuote()}',{item.OrgID}, {item.AssetAreaID});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Space (AssetSpaceID, AssetSpaceName, OrgID, AssetAreaID) VALUES ({item.AssetSpaceID}, '{item.AssetSpaceName.OverrideSingleQuote()}',{item.OrgID.DefaultSql()}, {item.AssetAreaID});");
             }
 
             foreach (var item in download.AssetSample)
@@ -83,7 +83,7 @@ namespace CalveLix.Data
 
             foreach (var item in download.AssetType)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Type (AssetTypeID, AssetTypeName, OrgID, AssetCategoryName, AssetCategoryID) VALUES ({item.AssetTypeID}, '{item.AssetTypeName.OverrideSingleQuote()}',{item.OrgID}, '{item.AssetCategoryName.OverrideSingleQuote()}', {item.AssetCategoryID});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Type (AssetTypeID, AssetTypeName, OrgID, AssetCategoryName, AssetCategoryID) VALUES ({item.AssetTypeID}, '{item.AssetTypeName.OverrideSingleQuote()}',{item.OrgID.DefaultSql()}, '{item.AssetCategoryName.OverrideSingleQuote()}', {item.AssetCategoryID.DefaultSql()});");
             }
 
             foreach (var item in download.AssetArea)
@@ -287,7 +287,7 @@ namespace CalveLix.Data
                         var photos = DataService.ExecuteQuery<Models.Sync.UploadEntityPhoto>($"SELECT ImageFileName AS ImageName, ImageExtension AS ImageType , Timestamp AS TimeStamp ,Null  AS ImageContent FROM Entity_Photo WHERE {(taskIDs.IsNullOrEmpty() ? string.Empty : " TaskID IN (" + taskIDs + ")")} AND EntityID  = {item.EntityID}");
                         var notes = DataService.ExecuteQuery<Models.Sync.UploadEntityNote>($"SELECT NoteID, EntityID, Note, Timestamp FROM Entity_Note WHERE {(taskIDs.IsNullOrEmpty() ? string.Empty : "TaskID IN (" + taskIDs + ")")} AND EntityID = {item.EntityID}");
                         var responses = DataService.ExecuteQuery<Shared.Models.TM.uploadAssetResponse>($"SELECT ar.TaskObsID, Response AS ResponseJson, RagResult FROM Asset_Response ar INNER JOIN Map_TaskObservation mto ON mto.TaskObsID = ar.TaskObsID WHERE TaskID IN ({taskIDs}) AND AssetID = {asset.AssetID};");
-                        var values = DataService.ExecuteQuery<Shared.Models.TM.UploadAssetAttributeValue>($"SELECT AttributeValueID, AttributeValue, AssetID FROM Asset_AttributeValue WHERE AssetID = {item.AssetID}");
+                        var values = DataService.ExecuteQuery<Shared.Models.TM.UploadAssetAttributeValue>($"SELECT AttributeID AS AssetAttributeID, AttributeValue, AssetID FROM Asset_AttributeValue WHERE AssetID = {item.AssetID}");
                         var samples = DataService.ExecuteQuery<Shared.Models.TM.UploadAssetSample>($"SELECT SampleID, AssetID, AnalysisTypeID, DateOfSample, SampleResultID, DateOfResult FROM Asset_Sample WHERE AssetID = {item.AssetID}");
 
                         /* Assign to asset */

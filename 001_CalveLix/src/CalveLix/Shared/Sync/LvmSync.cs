@@ -150,7 +150,7 @@ namespace CalveLix.Shared.Sync
             if (currentTaskId != null)
             {
                 var tid = Convert.ToInt32(currentTaskId);
-                taskIds.RemoveAt(Array.IndexOf(taskIds, tid));
+                taskIds = taskIds.Where(x => x != tid).ToArray();
             }
 
             foreach (var tid in taskIds)

@@ -102,12 +102,12 @@ namespace CalveLix.Shared.Data.IM
 
         public static List<Incident_Reporting> Incidents
         {
-            get { return DataService.ExecuteQuery<Incident_Reporting>("SELECT DateOfIncident, SeverityTypeID, BuildingID, IncidentTypeID, IncidentLocation, Town, PostCode, IncidentDesc, InjuriesSustained, ReportedDate, FirstAidTreatment, IncidentID, RegionID, Street, CountryCode, IncidentStatusID, ReportedByPersonID RAG FROM Incident_Reporting"); }
+            get { return DataService.ExecuteQuery<Incident_Reporting>("SELECT DateOfIncident, SeverityTypeID, BuildingID, IncidentTypeID, IncidentLocation, Town, PostCode, IncidentDesc, InjuriesSustained, ReportedDate, FirstAidTreatment, IncidentID, RegionID, Street, CountryCode, IncidentStatusID, ReportedByPersonID, RAG FROM Incident_Reporting"); }
         }
 
         public static List<Incident_Reporting> GetIncident(int incidentId)
         {
-            return DataService.ExecuteQuery<Incident_Reporting>($"SELECT DateOfIncident, SeverityTypeID, BuildingID, IncidentTypeID, IncidentLocation, Town, PostCode, IncidentDesc, InjuriesSustained, ReportedDate, FirstAidTreatment, IncidentID, RegionID, Street, CountryCode, IncidentStatusID, ReportedByPersonID RAG FROM Incident_Reporting WHERE IncidentID = {incidentId}");
+            return DataService.ExecuteQuery<Incident_Reporting>($"SELECT DateOfIncident, SeverityTypeID, BuildingID, IncidentTypeID, IncidentLocation, Town, PostCode, IncidentDesc, InjuriesSustained, ReportedDate, FirstAidTreatment, IncidentID, RegionID, Street, CountryCode, IncidentStatusID, ReportedByPersonID, RAG FROM Incident_Reporting WHERE IncidentID = {incidentId}");
         }
 
         public static List<Map_Incident_Person> GetMappedPersons(int id, params int[] personTypeIds)

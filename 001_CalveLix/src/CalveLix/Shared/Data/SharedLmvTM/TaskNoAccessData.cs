@@ -15,7 +15,8 @@ namespace CalveLix.Shared.Data.SharedLmvTM
                 string.Join(",", ParseIds(noAccess.Tag)) +
                 ")");
 
-            return DataService.ExecuteInsert(noAccess);
+            DataService.ExecuteInsert(noAccess);
+            return noAccess.NoAccessId;
         } 
         public static void UpdateNoAccess(TaskNoAccess noAccess)
         {

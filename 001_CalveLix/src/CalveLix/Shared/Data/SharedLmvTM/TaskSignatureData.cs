@@ -8,7 +8,8 @@ namespace CalveLix.Shared.Data.SharedLmvTM
     {
         public static void InsertSignatureTask(int[] taskids, CalveLix.Shared.Models.SharedLmvTM.TaskSignature signature)
         {
-            int lastId =  DataService.ExecuteInsert(signature);
+            DataService.ExecuteInsert(signature);
+            int lastId = signature.SignatureID;
             if(taskids.Length > 0)
             {
                 StringBuilder insertMapTasks = new StringBuilder("INSERT INTO Map_Signature_Task (SignatureID, TaskID) VALUES");
