@@ -1,0 +1,170 @@
+// Tests of the field apps' library code (J20-J23) as a field app's head joins it (examples/FieldApp), against the backend stand-in.
+using System.Diagnostics;
+using System.Text.Json.Nodes;
+using CalveLix.Data;
+using EntityPhoto = CalveLix.Models.EntityPhoto;
+using CalveLix.Models.Sync;
+using CalveLix.Shared;
+using CalveLix.Shared.Data.IM;
+using CalveLix.Shared.Data.SharedLmvTM;
+using CalveLix.Shared.Models.LMV;
+using CalveLix.Shared.Models.SharedLmvTM;
+using CalveLix.Shared.Models.TM;
+using CalveLix.Shared.Sync;
+using FieldApp;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FieldApps.Tests
+{
+    public class FieldAppTests : IDisposable
+    {
+        static readonly string Folder = Path.Combine(Path.GetTempPath(), "fieldapps-tests-" + Environment.ProcessId);
+        readonly Process _server;
+        readonly string _url;
+
+        // A fresh backend stand-in (its seed state anew) for each test.
+        public FieldAppTests()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "Manager.sln"))) dir = dir.Parent;
+            var config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')).Parent.Name;
+            var dll = Path.Combine(dir.FullName, "stubs/ManagerServer/bin", config, "net10.0/ManagerServer.dll");
+            _server = Process.Start(new ProcessStartInfo("dotnet", [dll, "--urls", "http://127.0.0.1:0"]) { RedirectStandardOutput = true });
+            string line;
+            while ((line = _server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
+            _url = line.Substring("listening ".Length).Trim() + "/";
+        }
+
+        public void Dispose() => _server.Kill(true);
+
+        async Task Start(string app)
+        {
+            FieldHead.Start(app, Folder, _url);
+            Assert.True((await FieldHead.SignInAsync("anna.hughes@example.com", "Train#2024")).Success);
+        }
+
+        static async Task Sync(int? current = null) => Assert.Equal(SyncStatus.UpToDate, await FieldHead.SyncAsync(current));
+        static List<int> Ints(string sql) => DataService.ExecuteQuery<int>(sql) ?? [];
+        JsonNode Received(string key) => JsonNode.Parse(new HttpClient().GetStringAsync(_url + "_fieldapps").Result)![key]!;
+
+        [Fact]
+        public async Task Lmv_SyncStoresTheUsersTasks_DataCallsChangeRows_UploadSendsAndClears()
+        {
+            await Start("lmv");
+            await Sync();
+            Assert.Equal([1001, 1002, 1003], Ints("SELECT TaskID FROM Task ORDER BY TaskID"));
+            Assert.Equal([202], Ints("SELECT AssetTypeID FROM Asset_Type WHERE OrgID IS NULL"));
+            Assert.Equal(2, Ints("SELECT ObservationID FROM Map_TaskObservation WHERE TaskID = 1001").Count);
+
+            FieldSteps.CompleteTask();
+            var photo = DataService.ExecuteScalar<string>("SELECT ImageFileName FROM Entity_Photo");
+            Assert.Equal(2, Ints("SELECT ResponseID FROM Asset_Response").Count);
+            var noAccess = TaskNoAccessData.InsertNoAccess(new TaskNoAccess { EntityId = 1102, ReasonId = 1, TimeStamp = DateTime.Now, Comment = "Locked", Tag = "1003", MarkNoAccess = true });
+            TaskNoAccessData.UpdateTaskAttempt("1003", noAccess);
+            Assert.Equal([3], Ints("SELECT TaskStatusID FROM Task WHERE TaskID = 1003"));
+            Assert.True(AppSettings.SyncData.HasPendingUploads());
+
+            await Sync();
+            var sent = Received("Uploads").AsArray().Single()!;
+            Assert.Equal([1001, 1003], sent["TaskIDs"]!.AsArray().Select(x => (int)x!).Order());
+            var asset = sent["Upload"]!["Task"]!["Asset"]!;
+            Assert.NotEmpty((string)asset["Photos"]![0]!["ImageContent"]!);
+            Assert.Equal(51, (int)asset["AttributeValues"]![0]!["AssetAttributeID"]!);
+            Assert.Equal(1001, (int)sent["Upload"]!["Signatures"]![0]!["TaskIDs"]![0]!);
+            Assert.Equal([1002], Ints("SELECT TaskID FROM Task"));
+            Assert.Empty(Ints("SELECT NoAccessId FROM Task_NoAccess UNION SELECT SignatureID FROM Signature UNION SELECT PhotoID FROM Entity_Photo"));
+            Assert.False(File.Exists(Path.Combine(AppSettings.PicturesPath, photo)));
+            Assert.False(AppSettings.SyncData.HasPendingUploads());
+        }
+
+        [Fact]
+        public async Task Tm_SyncCompletesATask_ASecondDownloadDropsIt()
+        {
+            await Start("tm");
+            await Sync();
+            Assert.Equal([2001], Ints("SELECT TaskID FROM Task"));
+            FieldSteps.CompleteTask();
+            await Sync();
+            Assert.Equal("Tm", (string)Received("Uploads")[0]!["App"]);
+            Assert.Empty(Ints("SELECT TaskID FROM Task UNION SELECT AssetID FROM Asset UNION SELECT BuildingID FROM Building"));
+            var again = (DownloadTMItems)(await AppSettings.SyncTaskService.GetLatestTasksAsync(null, [2001])).Result;
+            Assert.Empty(again.Tasks);
+            Assert.Equal([2001], again.RemoveTasks);
+        }
+
+        [Theory, InlineData("lmv", 1004), InlineData("tm", 2002)]
+        public async Task RemoveDeletedTasks_DropsTasksNoLongerTheUsers_KeepsTheCurrentOne(string app, int othersTask)
+        {
+            await Start(app);
+            await Sync();
+            var entity = Ints("SELECT EntityID FROM Task")[0];
+            DataService.ExecuteNonQuery($"INSERT INTO Task (TaskID, EntityID, TaskStatusID) VALUES ({othersTask}, {entity}, 0), (9999, {entity}, 0)");
+            await Sync(9999);
+            Assert.Contains(9999, Ints("SELECT TaskID FROM Task"));
+            Assert.DoesNotContain(othersTask, Ints("SELECT TaskID FROM Task"));
+            await Sync(5555);
+            Assert.DoesNotContain(9999, Ints("SELECT TaskID FROM Task"));
+        }
+
+        [Fact]
+        public async Task Im_SyncStoresLookups_AnIncidentGoesUpWithItsPersonsAndPhotoAndIsRemoved()
+        {
+            await Start("im");
+            await Sync();
+            Assert.Equal(2, IMUtil.Employees.Count);
+            var id = FieldSteps.ReportIncident();
+            var stored = IMUtil.GetIncident(id).Single();
+            Assert.Equal(("Amber", 1), (stored.RAG, stored.ReportedByPersonID));
+            Assert.Equal(2, IMUtil.GetMappedPersons(id, 2, 4).Count);
+            await Sync();
+            var sent = Received("Incidents")[0]!["Incident"]!;
+            Assert.Equal(2, sent["IncidentPersons"]!.AsArray().Count);
+            Assert.NotEmpty((string)sent["IncidentPhotos"]![0]!["ImageBase64"]!);
+            Assert.Empty(Ints("SELECT IncidentID FROM Incident_Reporting UNION SELECT MappingID FROM Map_Incident_Person UNION SELECT PhotoID FROM Entity_Photo"));
+        }
+
+        [Fact]
+        public async Task Aa_DownloadStoresTasks_AnAuditIsBuiltAndSent()
+        {
+            await Start("aa");
+            await Sync();
+            Assert.Equal([3001, 3002], Ints("SELECT TaskID FROM Task ORDER BY TaskID"));
+            Assert.Equal("-1.08,53.96", BuildingData.GetLongLatForBuilding(611));
+            Assert.Null(BuildingData.GetLongLatForBuilding(612));
+            var taskId = FieldSteps.AuditBuilding();
+            Assert.Equal(2, BuildingData.GetAuditStatus(1612));
+            Assert.True(AppSettings.SyncData.HasPendingUploads());
+            await Sync();
+            var sent = Received("Uploads")[0]!["Upload"]!;
+            var asset = sent["Building"]!["Assets"]![0]!;
+            Assert.Equal((taskId, "Audit complete"), ((int)sent["TaskID"]!, (string)sent["CompletedComments"]));
+            Assert.Single(asset["ObservationResponses"]!.AsArray());
+            Assert.NotEmpty((string)asset["Photos"]![0]!["ImageContent"]!);
+            Assert.Equal([3001], Ints("SELECT TaskID FROM Task"));
+            Assert.Empty(Ints("SELECT AssetID FROM Asset"));
+            var again = (DownloadAssetAuditorItems)(await AppSettings.SyncTaskService.GetLatestTasksAsync(null, [3001, 3002])).Result;
+            Assert.Equal([3002], again.RemoveTasks);
+        }
+
+        [Fact]
+        public void NewRowsGiveTheirIds_PhotoUpdatesKeepTheirRow_DataServiceReadsAndDeletesById()
+        {
+            FieldHead.Start("lmv", Folder, _url);
+            DataService.ExecuteNonQuery("INSERT INTO Task (TaskID, EntityID) VALUES (1, 7), (2, 7)");
+            int NoAccess() => TaskNoAccessData.InsertNoAccess(new TaskNoAccess { EntityId = 7, ReasonId = 1, Tag = "1" });
+            Assert.Equal((1, 2), (NoAccess(), NoAccess()));
+            foreach (var t in new[] { 1, 2 })
+                TaskSignatureData.InsertSignatureTask([t], new TaskSignature { SignatureBase = "x", SignedPerson = "A" });
+            Assert.Equal([1, 2], Ints("SELECT SignatureID FROM Map_Signature_Task ORDER BY TaskID"));
+            Assert.True(PhotoData.InsertPhoto(new EntityPhoto { EntityID = 7, ImageFileName = "a.jpg", TaskID = 1 }));
+            Assert.True(PhotoData.InsertPhoto(new EntityPhoto { EntityID = 7, ImageFileName = "a.jpg", TaskID = 2 }));
+            Assert.Equal([2], Ints("SELECT TaskID FROM Entity_Photo"));
+            Assert.True(PhotoData.UpdatePhoto(new EntityPhoto { PhotoID = 1, EntityID = 7, ImageFileName = "b.jpg" }));
+            Assert.Equal("b.jpg", PhotoData.GetAllPhotosByEntityId("7").Single().ImageFileName);
+            DataService.ExecuteDelete<TaskNoAccess>(1);
+            Assert.Equal([2], Ints("SELECT NoAccessId FROM Task_NoAccess"));
+        }
+    }
+}
