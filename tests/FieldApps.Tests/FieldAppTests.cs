@@ -34,6 +34,8 @@ namespace FieldApps.Tests
             _server = Process.Start(new ProcessStartInfo("dotnet", [dll, "--urls", "http://127.0.0.1:0"]) { RedirectStandardOutput = true });
             string line;
             while ((line = _server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
+            var server = _server;
+            System.Threading.Tasks.Task.Run(() => server.StandardOutput.ReadToEnd());
             _url = line.Substring("listening ".Length).Trim() + "/";
         }
 

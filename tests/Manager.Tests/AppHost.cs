@@ -44,6 +44,10 @@ namespace Manager.Tests
             string line;
             while ((line = _server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
             if (line == null) throw new Exception("server did not start: " + psi.ArgumentList[0] + " " + _server.StandardError.ReadToEnd());
+            // Keep both pipes drained so the server never blocks on its own log.
+            var server = _server;
+            System.Threading.Tasks.Task.Run(() => server.StandardOutput.ReadToEnd());
+            System.Threading.Tasks.Task.Run(() => server.StandardError.ReadToEnd());
             Url = line.Substring("listening ".Length).Trim() + "/";
             Environment.SetEnvironmentVariable("MANAGER_SERVER_URL", Url);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => StopServer();
