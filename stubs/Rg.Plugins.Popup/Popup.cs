@@ -15,10 +15,6 @@ namespace Rg.Plugins.Popup.Animations
         public double ScaleIn { get; set; }
         public double ScaleOut { get; set; }
         public uint DurationIn { get; set; }
-        public uint DurationOut { get; set; }
-        public Easing EasingIn { get; set; }
-        public Easing EasingOut { get; set; }
-        public bool HasBackgroundAnimation { get; set; }
     }
 }
 

@@ -15,9 +15,7 @@ namespace SignaturePad.Forms
     {
         readonly List<Point[]> _strokes = new List<Point[]>();
         public IEnumerable<IEnumerable<Point>> Strokes => _strokes;
-        public bool IsBlank => _strokes.Count == 0;
         public event EventHandler StrokeCompleted;
-        public event EventHandler Cleared;
 
         /// <summary>Takes one finished stroke, as a touch from press to release would give it.</summary>
         public void AddStroke(params Point[] points)
@@ -26,11 +24,7 @@ namespace SignaturePad.Forms
             StrokeCompleted?.Invoke(this, EventArgs.Empty);
         }
 
-        public void Clear()
-        {
-            _strokes.Clear();
-            Cleared?.Invoke(this, EventArgs.Empty);
-        }
+        public void Clear() => _strokes.Clear();
     }
 
     public class SignaturePadView : ContentView
