@@ -2,7 +2,8 @@
  * Holds per-install app details and maps the selected environment to the addresses of the API,
  * file viewer, e-learning, manager and LIMS services. Each URL property is recomputed on every
  * read by a switch on EnvName, so changing EnvName changes all five addresses at once, unless
- * ServerUrl is set. Any EnvName value outside DEV, DT, QA and LIVE resolves to the DT address for every service.
+ * ServerUrl is set. Any EnvName value outside DEV, DT, QA and LIVE resolves to the DT address for
+ * every service.
  */
 namespace CalveLix.Shared.Environment
 {
