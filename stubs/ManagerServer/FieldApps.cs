@@ -53,7 +53,6 @@ partial class Program
     static IEnumerable<JsonObject> FArr(JsonNode? n, string key) => n![key]!.AsArray().Select(x => x!.AsObject());
     static JsonObject Find(JsonNode? n, string key, string id, JsonNode? v) => FArr(n, key).First(x => x[id]!.ToString() == v!.ToString()).DeepClone().AsObject();
     static string Now() => DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-    static DateTime Since(string? d) => DateTime.TryParse(d, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : DateTime.MinValue;
     static List<JsonObject> Open(string app, int pid) => FArr(Field[app], "Tasks").Where(t => (int)t["PersonID"]! == pid && !Completed.ContainsKey($"{app}:{t["TaskID"]}")).ToList();
     static JsonArray Lookup(string group, string key, bool full) => full ? Field[group]![key]!.DeepClone().AsArray() : new JsonArray();
 

@@ -83,7 +83,7 @@ api.MapPost("mobilemanager/addappnotificationtoken", async (HttpContext c) =>
 api.MapPost("MobileManager/GetLatest", async (HttpContext c) =>
 {
     var f = await c.Request.ReadFormAsync();
-    var since = DateTime.TryParse(f["LastSyncDate"], CultureInfo.InvariantCulture, DateTimeStyles.None, out var d) ? d : DateTime.MinValue;
+    var since = Since(f["LastSyncDate"]);
     var (me, now) = (Me(c)!, DateTime.Now);
     var items = Arr("Notifications").Where(n => Ids(n).Contains(Pid(me))
         && DateTime.Parse(S(n, "CreatedDatetime")!, CultureInfo.InvariantCulture) is var t && t > since && t <= now).Select(Model).ToList();
@@ -170,6 +170,7 @@ partial class Program
     static IResult Html(string html, int status = 200) => Results.Content(html, "text/html", null, status);
     static string Js(object o) => JsonSerializer.Serialize(o, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
     static T Locked<T>(Func<T> f) { lock (Gate) return f(); }
+    static DateTime Since(string? d) => DateTime.TryParse(d, CultureInfo.InvariantCulture, DateTimeStyles.None, out var t) ? t : DateTime.MinValue;
 
     static IEnumerable<JsonObject> Arr(string key) => Seed[key]!.AsArray().Select(n => n!.AsObject());
     static string? S(JsonNode? n, string key) => n?[key]?.ToString();

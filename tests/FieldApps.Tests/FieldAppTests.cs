@@ -27,16 +27,7 @@ namespace FieldApps.Tests
         // A fresh backend stand-in (its seed state anew) for each test.
         public FieldAppTests()
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Manager.sln"))) dir = dir.Parent;
-            var config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')).Parent.Name;
-            var dll = Path.Combine(dir.FullName, "stubs/ManagerServer/bin", config, "net10.0/ManagerServer.dll");
-            _server = Process.Start(new ProcessStartInfo("dotnet", [dll, "--urls", "http://127.0.0.1:0"]) { RedirectStandardOutput = true });
-            string line;
-            while ((line = _server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
-            var server = _server;
-            System.Threading.Tasks.Task.Run(() => server.StandardOutput.ReadToEnd());
-            _url = line.Substring("listening ".Length).Trim() + "/";
+            _server = TestSupport.BackendServer.Start(out _url);
         }
 
         public void Dispose() => _server.Kill(true);

@@ -19,36 +19,17 @@ namespace Manager.Tests
     public static class AppHost
     {
         public const string Email = "anna.hughes@example.com", Password = "Train#2024";
-        public static readonly string Root = FindRoot();
-        public static readonly string Config = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/')).Parent.Name;
+        public static readonly string Root = TestSupport.BackendServer.Root;
         public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "manager-tests-" + Environment.ProcessId);
         static Process _server;
         public static string Url { get; private set; }
-
-        static string FindRoot()
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Manager.sln"))) dir = dir.Parent;
-            return dir.FullName;
-        }
 
         /// <summary>Starts a fresh backend stand-in (its seed state anew) and points the app's setting at it.</summary>
         public static void StartServer()
         {
             StopServer();
-            var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
-            psi.ArgumentList.Add(Path.Combine(Root, "stubs/ManagerServer/bin", Config, "net10.0/ManagerServer.dll"));
-            psi.ArgumentList.Add("--urls");
-            psi.ArgumentList.Add("http://127.0.0.1:0");
-            _server = Process.Start(psi);
-            string line;
-            while ((line = _server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening ")) { }
-            if (line == null) throw new Exception("server did not start: " + psi.ArgumentList[0] + " " + _server.StandardError.ReadToEnd());
-            // Keep both pipes drained so the server never blocks on its own log.
-            var server = _server;
-            System.Threading.Tasks.Task.Run(() => server.StandardOutput.ReadToEnd());
-            System.Threading.Tasks.Task.Run(() => server.StandardError.ReadToEnd());
-            Url = line.Substring("listening ".Length).Trim() + "/";
+            _server = TestSupport.BackendServer.Start(out var url);
+            Url = url;
             Environment.SetEnvironmentVariable("MANAGER_SERVER_URL", Url);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => StopServer();
         }
@@ -98,7 +79,7 @@ namespace Manager.Tests
         public static List<string> RunLauncher(string dataDir, Func<List<string>, bool> until, params string[] args)
         {
             var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            psi.ArgumentList.Add(Path.Combine(Root, "stubs/Android/Launcher/bin", Config, "net10.0/Launcher.dll"));
+            psi.ArgumentList.Add(Path.Combine(Root, "stubs/Android/Launcher/bin", TestSupport.BackendServer.Config, "net10.0/Launcher.dll"));
             foreach (var a in args) psi.ArgumentList.Add(a);
             psi.Environment["ANDROID_FILES_DIR"] = dataDir;
             psi.Environment["MANAGER_SERVER_URL"] = Url;
