@@ -1,5 +1,4 @@
 // A field app's head for the library's LMV, TM, IM and Asset Auditor code: the database from the app's schema, AppSettings, photos, sign in and sync.
-using System.Globalization;
 using CalveLix.Data;
 using CalveLix.Models.Sync;
 using CalveLix.Shared;
@@ -24,7 +23,7 @@ namespace FieldApp
             ["lmv"] = (Apps.Legionella, "LmvTm.sql", () => new LvmSync(), () => new LvmTaskService(), () => new LvmSyncData()),
             ["tm"] = (Apps.TaskManager, "LmvTm.sql", () => new TMSync(), () => new TMTaskService(), () => new TMSyncData()),
             ["im"] = (Apps.IncidentManager, "IM.sql", () => new IMSync(), () => new IMTaskServices(), () => new IMSyncData()),
-            ["aa"] = (Apps.AssetAuditor, "AssetAuditor.sql", () => new AuditorSync(), () => new AssetAuditorTaskService(), () => new AssetAuditorSyncData()),
+            ["aa"] = (Apps.AssetAuditor, "AssetAuditor.sql", () => new AssetAuditorSync(), () => new AssetAuditorTaskService(), () => new AssetAuditorSyncData()),
         };
 
         // A new device: the app's database made afresh from its schema, then the settings a head hands to the library.
@@ -114,31 +113,4 @@ namespace FieldApp
         }
     }
 
-    // The Asset Auditor head's sync wrapper (the library has its task service and sync data, not a wrapper).
-    public class AuditorSync : ISyncServiceBase
-    {
-        public bool DownloadSync(int? currentItemId)
-        {
-            var r = AppSettings.SyncTaskService.GetLatestTasksAsync(AppSettings.SyncSettings.LastSyncDateFormatted, AssetAuditorSyncData.GetTaskIds()).Result;
-            if (!r.Success) throw new InvalidOperationException(r.Message ?? "Download failed");
-            var items = (DownloadAssetAuditorItems)r.Result;
-            foreach (var id in items.RemoveTasks.Where(x => x != currentItemId))
-                AssetAuditorSyncData.DeleteTask(id);
-            AssetAuditorSyncData.InsertDownloadedData(items);
-            AppSettings.SyncSettings.LastSyncDate = DateTime.ParseExact(items.LastSyncDate, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
-            SyncSettings.Save(AppSettings.SyncSettings);
-            return items.HasTasks();
-        }
-
-        public void UploadSync(int? currentItemId)
-        {
-            foreach (UploadAssetAuditorItem item in AppSettings.SyncData.UploadItems)
-            {
-                if (item.TaskID == currentItemId || !AppSettings.SyncTaskService.SendCompletedTaskAsync(item).Result.Success)
-                    continue;
-                AssetAuditorSyncData.DeleteUploadItemData(item);
-                AssetAuditorSyncData.DeleteAssociatedFiles(item);
-            }
-        }
-    }
 }

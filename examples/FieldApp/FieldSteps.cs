@@ -44,7 +44,7 @@ namespace FieldApp
                 PostCode = building.Postcode, IncidentDesc = "Slipped on a wet floor", InjuriesSustained = "Bruised knee", ReportedByPersonID = AppSettings.LocalUser.PersonID,
                 ReportedDate = Now, IncidentStatusID = 2, FirstAidTreatment = "Ice pack"
             });
-            var injured = IMUtil.Employees.First(p => p.PersonID == AppSettings.LocalUser.PersonID);
+            var injured = IMUtil.Employees.FirstOrDefault(p => p.PersonID == AppSettings.LocalUser.PersonID) ?? IMUtil.Employees.First();
             injured.PersonTypeID = 2;
             IMUtil.InsertPerson(injured, id);
             IMUtil.InsertPerson(new Person { FullName = "Visitor Smith", Phone = "07000 000000", PersonTypeID = 4 }, id);

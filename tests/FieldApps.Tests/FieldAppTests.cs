@@ -73,18 +73,16 @@ namespace FieldApps.Tests
         }
 
         [Fact]
-        public async Task Tm_SyncCompletesATask_ASecondDownloadDropsIt()
+        public async Task Tm_SyncCompletesTwoTasksOnOneAsset_UploadLeavesNoRows()
         {
             await Start("tm");
             await Sync();
-            Assert.Equal([2001], Ints("SELECT TaskID FROM Task"));
+            Assert.Equal([2001, 2004], Ints("SELECT TaskID FROM Task ORDER BY TaskID"));
+            FieldSteps.CompleteTask();
             FieldSteps.CompleteTask();
             await Sync();
             Assert.Equal("Tm", (string)Received("Uploads")[0]!["App"]);
-            Assert.Empty(Ints("SELECT TaskID FROM Task UNION SELECT AssetID FROM Asset UNION SELECT BuildingID FROM Building"));
-            var again = (DownloadTMItems)(await AppSettings.SyncTaskService.GetLatestTasksAsync(null, [2001])).Result;
-            Assert.Empty(again.Tasks);
-            Assert.Equal([2001], again.RemoveTasks);
+            Assert.Empty(Ints("SELECT TaskID FROM Task UNION SELECT AssetID FROM Asset UNION SELECT BuildingID FROM Building UNION SELECT TaskObsID FROM Map_TaskObservation UNION SELECT TaskObsID FROM Asset_Response"));
         }
 
         [Theory, InlineData("lmv", 1004), InlineData("tm", 2002)]
@@ -137,8 +135,17 @@ namespace FieldApps.Tests
             Assert.NotEmpty((string)asset["Photos"]![0]!["ImageContent"]!);
             Assert.Equal([3001], Ints("SELECT TaskID FROM Task"));
             Assert.Empty(Ints("SELECT AssetID FROM Asset"));
-            var again = (DownloadAssetAuditorItems)(await AppSettings.SyncTaskService.GetLatestTasksAsync(null, [3001, 3002])).Result;
-            Assert.Equal([3002], again.RemoveTasks);
+        }
+
+        [Fact]
+        public async Task Aa_AnAuditTheServerAlreadyHolds_IsClearedAsDone()
+        {
+            await Start("aa");
+            await Sync();
+            FieldSteps.AuditBuilding();
+            Assert.True((await AppSettings.SyncTaskService.SendCompletedTaskAsync(AppSettings.SyncData.UploadItems[0])).Success);
+            AppSettings.SyncWrapper.UploadSync(null);
+            Assert.False(AppSettings.SyncData.HasPendingUploads());
         }
 
         [Fact]

@@ -177,8 +177,8 @@ namespace CalveLix.Data
                 {
                     DataService.ExecuteNonQuery($"DELETE FROM Entity_Note WHERE EntityID = {item.Task.Asset.EntityID} AND (TaskID = {task.TaskID} OR TaskID = 0 ) ;");
                     DataService.ExecuteNonQuery($"DELETE FROM Entity_Photo WHERE EntityID = {item.Task.Asset.EntityID} AND (TaskID = {task.TaskID} OR TaskID = 0 ) ;");
-                    DataService.ExecuteNonQuery($"DELETE FROM Asset_Response WHERE TaskObsID IN (SELECT TaskObsID FROM Map_TaskObservation WHERE TaskID = {item.Task.TaskID});");
-                    DataService.ExecuteNonQuery($"DELETE FROM Map_TaskObservation WHERE TaskID = {item.Task.TaskID} ");
+                    DataService.ExecuteNonQuery($"DELETE FROM Asset_Response WHERE TaskObsID IN (SELECT TaskObsID FROM Map_TaskObservation WHERE TaskID = {task.TaskID});");
+                    DataService.ExecuteNonQuery($"DELETE FROM Map_TaskObservation WHERE TaskID = {task.TaskID} ");
                     DataService.ExecuteNonQuery($"DELETE FROM Task WHERE TaskID = {task.TaskID};");
                 }
 
