@@ -46,7 +46,9 @@ namespace Manager.Droid
             LoadApplication(new App());
         }
 
-        /// <summary>Runs Initialization with the start's settings; sign-out runs it again through IInitialization.Init.</summary>
+        /// <summary>
+        /// Runs Initialization with the start's settings; sign-out runs it again through IInitialization.Init.
+        /// </summary>
         internal static void RunInitialization()
         {
             Logger.LogLevel = LogLevel.Error;

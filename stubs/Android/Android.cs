@@ -104,8 +104,7 @@ namespace Android.Widget
     public class Toast
     {
         public string Text { get; private set; }
-        public ToastLength Duration { get; private set; }
-        public static Toast MakeText(Android.Content.Context context, string text, ToastLength duration) => new Toast { Text = text, Duration = duration };
+        public static Toast MakeText(Android.Content.Context context, string text, ToastLength duration) => new Toast { Text = text };
         public void Show() { lock (Android.Launcher.Toasts) Android.Launcher.Toasts.Add(Text); Android.Launcher.Print("toast: " + Text); }
     }
 }
@@ -130,11 +129,10 @@ namespace Android.App
     {
         public Intent Intent { get; set; }
         public Android.Views.View CurrentFocus { get; } = new Android.Views.View();
-        public bool IsFinishing { get; private set; }
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
-        public void Finish() { IsFinishing = true; Android.Launcher.Print("finish: " + GetType().Name); }
+        public void Finish() { Android.Launcher.Print("finish: " + GetType().Name); }
         internal void Launch(Android.OS.Bundle state) { OnCreate(state); OnStart(); OnResume(); }
     }
 
@@ -144,7 +142,6 @@ namespace Android.App
         public static Dialog Showing { get; private set; }
         public Dialog(Context context) { }
         public object Content { get; private set; }
-        public bool IsShowing => Showing == this;
         public void SetContentView(object view) => Content = view;
         public void Show() { Showing = this; Android.Launcher.Print("dialog: " + Content?.GetType().Name); }
         public void Dismiss() { if (Showing == this) Showing = null; }

@@ -18,7 +18,6 @@ namespace Android
 {
     public static class Launcher
     {
-        public static List<string> Output { get; } = new List<string>();
         public static List<string> Toasts { get; } = new List<string>();
         /// <summary>Exceptions that reached the UI thread's loop (on a device: a crash).</summary>
         public static List<Exception> Errors { get; } = new List<Exception>();
@@ -165,7 +164,6 @@ namespace Android
 
         internal static void Print(string line)
         {
-            lock (Output) Output.Add(line);
             Console.WriteLine(line);
         }
 

@@ -32,8 +32,6 @@ namespace Android.Webkit
         public string Url { get; private set; }
         /// <summary>The loaded page's HTML (the server's answer, error pages included).</summary>
         public string Html { get; private set; }
-        /// <summary>Scripts run in the page, in order.</summary>
-        public List<string> Scripts { get; } = new List<string>();
 
         public void SetWebViewClient(WebViewClient client) => _client = client;
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { lock (_interfaces) _interfaces[interfaceName] = obj; }
@@ -42,7 +40,7 @@ namespace Android.Webkit
         public void GoBack() { if (!CanGoBack()) return; _history.RemoveAt(_history.Count - 1); Load(_history[_history.Count - 1], null, false); }
         public void LoadUrl(string url) => Load(url, null, true);
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Load(baseUrl ?? "about:blank", data, true);
-        public void EvaluateJavascript(string script, IValueCallback resultCallback) { lock (Scripts) Scripts.Add(script); }
+        public void EvaluateJavascript(string script, IValueCallback resultCallback) { }
 
         void Load(string url, string html, bool addToHistory)
         {

@@ -153,7 +153,7 @@ record ContentQuery(List<Prim>? Sys_NotificationContent, List<Prim>? Sys_Notific
 partial class Program
 {
     // The ResponseErrorCode values the app's password reset reads, and its notification permission code.
-    const int ECPasswordResetFailed = 1, ECPasswordResetFailed2 = 2, ECPasswordResetFailed3 = 3, ECUserAccountDoesNotExist = 4,
+    const int ECPasswordResetFailed = 1, ECPasswordResetFailed2 = 2, ECUserAccountDoesNotExist = 4,
         ECAccountLocked = 5, ECAccountRetired = 6, ECAccountNotActive = 7, API_ERRCODE_NOTIFICATIONPERMISSION = 2831;
     const string CookieName = "ManagerSession";
     static JsonObject Seed = null!;

@@ -19,9 +19,8 @@ namespace Plugin.FirebasePushNotification.Abstractions
 
     public class FirebasePushNotificationResponseEventArgs : EventArgs
     {
-        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data, string identifier = "") { Data = data; Identifier = identifier; }
+        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data) { Data = data; }
         public IDictionary<string, object> Data { get; }
-        public string Identifier { get; }
     }
 
     public delegate void FirebasePushNotificationTokenEventHandler(object source, FirebasePushNotificationTokenEventArgs e);

@@ -38,6 +38,9 @@ namespace Rg.Plugins.Popup.Pages
             get => (Animations.ScaleAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        // A popup closes on the back button unless the page answers true.
+        protected override bool OnBackButtonPressed() => false;
     }
 }
 

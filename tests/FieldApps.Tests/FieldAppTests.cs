@@ -91,7 +91,8 @@ namespace FieldApps.Tests
             await Start(app);
             await Sync();
             var entity = Ints("SELECT EntityID FROM Task")[0];
-            DataService.ExecuteNonQuery($"INSERT INTO Task (TaskID, EntityID, TaskStatusID) VALUES ({othersTask}, {entity}, 0), (9999, {entity}, 0)");
+            using (var db = new SQLite.SQLiteConnection(AppSettings.DbPath))
+                db.Execute("INSERT INTO Task (TaskID, EntityID, TaskStatusID) VALUES (?, ?, 0), (9999, ?, 0)", othersTask, entity, entity);
             await Sync(9999);
             Assert.Contains(9999, Ints("SELECT TaskID FROM Task"));
             Assert.DoesNotContain(othersTask, Ints("SELECT TaskID FROM Task"));

@@ -17,7 +17,7 @@ namespace Manager.Tests
     public class AccountTests
     {
         static string Db => Path.Combine(AppHost.DataDir, "files", "Manager.db");
-        static T Scalar<T>(string sql) { using (var c = new SQLite.SQLiteConnection(Db)) return c.ExecuteScalar<T>(sql); }
+        static T Scalar<T>(string sql, params object[] args) { using (var c = new SQLite.SQLiteConnection(Db)) return c.ExecuteScalar<T>(sql, args); }
         static void Shows(string text, bool red = true)
         {
             var label = Assert.IsType<Label>(Launcher.Find(text));
@@ -45,7 +45,7 @@ namespace Manager.Tests
             Assert.NotEqual(AppHost.Password, enc);
             Assert.Equal(AppHost.Password, new Decryptor().Decrypt(enc, AppSettings.SaltKey));
             var token = CrossFirebasePushNotification.Current.Token;
-            Assert.Equal(1, Scalar<int>($"SELECT COUNT(*) FROM App_NotificationToken WHERE Token = '{token}'"));
+            Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM App_NotificationToken WHERE Token = ?", token));
             Assert.Contains(AppHost.ServerState()["tokens"], t => (string)t["Token"] == token && (int)t["PersonID"] == 1);
             Assert.Empty(Launcher.Errors);
         }
@@ -123,7 +123,7 @@ namespace Manager.Tests
             Launcher.WaitIdle();
             var token = CrossFirebasePushNotification.Current.Token;
             Assert.NotEqual(first, token);
-            Assert.Equal(1, Scalar<int>($"SELECT COUNT(*) FROM App_NotificationToken WHERE Token = '{token}'"));
+            Assert.Equal(1, Scalar<int>("SELECT COUNT(*) FROM App_NotificationToken WHERE Token = ?", token));
             var sent = AppHost.ServerState()["tokens"].Single(t => (string)t["Token"] == token);
             Assert.Equal(1, (int)sent["PersonID"]);
             Assert.Equal(DeviceInfo.Platform.ToString(), (string)sent["DeviceOs"]);

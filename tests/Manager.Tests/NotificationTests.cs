@@ -24,7 +24,7 @@ namespace Manager.Tests
     {
         const string Id = "6f1c0000-0000-4000-8000-00000000000";
         static string Db(string dir = null) => Path.Combine(dir ?? AppHost.DataDir, "files", "Manager.db");
-        static T Sql<T>(string sql, string dir = null) { using (var c = new SQLiteConnection(Db(dir))) return c.ExecuteScalar<T>(sql); }
+        static T Sql<T>(string sql, string dir = null, params object[] args) { using (var c = new SQLiteConnection(Db(dir))) return c.ExecuteScalar<T>(sql, args); }
 
         static NotificationPageViewModel SignedIn()
         {
@@ -87,7 +87,7 @@ namespace Manager.Tests
         {
             var vm = SignedIn();
             Assert.Equal(new[] { "New course assigned", "Qualification due", "Certificate ready", "Incident alert", "Policy update", "Monthly newsletter" }, vm.NotificationList.Select(n => n.Title));
-            Assert.Equal(0, Sql<int>($"SELECT COUNT(*) FROM Notifications WHERE NotificationId = '{Id}7'"));
+            Assert.Equal(0, Sql<int>("SELECT COUNT(*) FROM Notifications WHERE NotificationId = ?", null, Id + "7"));
 
             // Passed/failed course runs: the one the e-learning server reports complete (103) is cleared, the other (101) stays.
             using (var c = new SQLiteConnection(Db()))
@@ -116,6 +116,9 @@ namespace Manager.Tests
             Assert.Equal(new Dictionary<string, string> { ["Title"] = "\t New course assigned", ["Description"] = "\t Please complete Fire Safety Awareness",
                 ["Additional Description"] = "\t Hello Anna Hughes," + Environment.NewLine + "this course is due by 31/12/2026." }, vm.AlertDetails);
             Assert.True(vm.IsDescriptionVisible && !vm.IsAlertVisible);
+            Launcher.Back();
+            Launcher.WaitIdle();
+            Assert.Empty(Launcher.PopupStack);
         }
 
         [Fact]
@@ -162,10 +165,10 @@ namespace Manager.Tests
             SignedIn();
             void Push(Dictionary<string, string> extras) { Launcher.Start(typeof(MainActivity).Assembly, extras); Launcher.WaitIdle(); }
 
-            Sql<int>($"DELETE FROM Notifications WHERE NotificationId = '{Id}4'");
+            Sql<int>("DELETE FROM Notifications WHERE NotificationId = ?", null, Id + "4");
             Push(new Dictionary<string, string> { ["NotificationTypeId"] = "4", ["NotificationId"] = Id + "4" });
             Assert.Equal("North Wing", Popup("Alert Details").AlertDetails["Site"]);
-            Assert.Equal(1, Sql<int>($"SELECT COUNT(*) FROM Notifications WHERE NotificationId = '{Id}4'"));
+            Assert.Equal(1, Sql<int>("SELECT COUNT(*) FROM Notifications WHERE NotificationId = ?", null, Id + "4"));
             Assert.Equal(1, Launcher.PopupStack.Count);
             Launcher.Tap("Ok");
 
@@ -174,7 +177,7 @@ namespace Manager.Tests
 
             Push(new Dictionary<string, string> { ["NotificationTypeId"] = "1", ["NotificationId"] = Id + "8", ["CourseId"] = "105" });
             Alerted("You do not have the permission to get this notification");
-            Assert.Equal(0, Sql<int>($"SELECT COUNT(*) FROM Notifications WHERE NotificationId = '{Id}8'"));
+            Assert.Equal(0, Sql<int>("SELECT COUNT(*) FROM Notifications WHERE NotificationId = ?", null, Id + "8"));
             Assert.Empty(Launcher.Errors);
         }
 

@@ -1,4 +1,3 @@
-
 namespace CalveLix.Shared.Forms.Interfaces
 {
     /// <summary>
