@@ -24,6 +24,9 @@ namespace Manager.Tests
         static Process _server;
         public static string Url { get; private set; }
 
+        // The tests block while the app works; pool threads to spare let the app's background work (the start-up sync) begin at once, as on a device.
+        static AppHost() => System.Threading.ThreadPool.SetMinThreads(16, 16);
+
         /// <summary>Starts a fresh backend stand-in (its seed state anew) and points the app's setting at it.</summary>
         public static void StartServer()
         {
