@@ -1,6 +1,5 @@
 // A field app's head for the library's LMV, TM, IM and Asset Auditor code: the database from the app's schema, AppSettings, photos, sign in and sync.
 using CalveLix.Data;
-using CalveLix.Models.Sync;
 using CalveLix.Shared;
 using CalveLix.Shared.Api;
 using CalveLix.Shared.Api.Base;
