@@ -4,8 +4,10 @@ using System.Text.Json.Nodes;
 using CalveLix.Data;
 using EntityPhoto = CalveLix.Models.EntityPhoto;
 using CalveLix.Shared;
+using CalveLix.Shared.Api.Base;
 using CalveLix.Shared.Data.IM;
 using CalveLix.Shared.Data.SharedLmvTM;
+using CalveLix.Shared.Models.IncidentManager;
 using CalveLix.Shared.Models.LMV;
 using CalveLix.Shared.Models.SharedLmvTM;
 using CalveLix.Shared.Sync;
@@ -48,6 +50,8 @@ namespace FieldApps.Tests
             Assert.Equal([1001, 1002, 1003], Ints("SELECT TaskID FROM Task ORDER BY TaskID"));
             Assert.Equal([202], Ints("SELECT AssetTypeID FROM Asset_Type WHERE OrgID IS NULL"));
             Assert.Equal(2, Ints("SELECT ObservationID FROM Map_TaskObservation WHERE TaskID = 1001").Count);
+            DataService.ExecuteNonQuery("UPDATE Task SET DueDate = '' WHERE TaskID = 1002");
+            Assert.Contains(AssetsData.TaskDetails, t => t.TaskID == 1002);
 
             FieldSteps.CompleteTask();
             var photo = DataService.ExecuteScalar<string>("SELECT ImageFileName FROM Entity_Photo");
@@ -78,8 +82,10 @@ namespace FieldApps.Tests
             Assert.Equal([2001, 2004], Ints("SELECT TaskID FROM Task ORDER BY TaskID"));
             FieldSteps.CompleteTask();
             FieldSteps.CompleteTask();
-            await Sync();
+            await Sync(2001);
             Assert.Equal("Tm", (string)Received("Uploads")[0]!["App"]);
+            Assert.Equal([2001, 2004], Ints("SELECT TaskID FROM Task ORDER BY TaskID"));
+            await Sync();
             Assert.Empty(Ints("SELECT TaskID FROM Task UNION SELECT AssetID FROM Asset UNION SELECT BuildingID FROM Building UNION SELECT TaskObsID FROM Map_TaskObservation UNION SELECT TaskObsID FROM Asset_Response"));
         }
 
@@ -107,6 +113,8 @@ namespace FieldApps.Tests
             var id = FieldSteps.ReportIncident();
             var stored = IMUtil.GetIncident(id).Single();
             Assert.Equal(("Amber", 1), (stored.RAG, stored.ReportedByPersonID));
+            var injured = IMUtil.GetMappedPersons(id, 2).Single();
+            Assert.Equal(injured.MappingID, IMUtil.InsertPerson(new Person { MapID = injured.MappingID, PersonID = (int)injured.PersonID!, PersonTypeID = 2 }, id, true));
             Assert.Equal(2, IMUtil.GetMappedPersons(id, 2, 4).Count);
             await Sync();
             var sent = Received("Incidents")[0]!["Incident"]!;
@@ -160,10 +168,23 @@ namespace FieldApps.Tests
             Assert.True(PhotoData.InsertPhoto(new EntityPhoto { EntityID = 7, ImageFileName = "a.jpg", TaskID = 1 }));
             Assert.True(PhotoData.InsertPhoto(new EntityPhoto { EntityID = 7, ImageFileName = "a.jpg", TaskID = 2 }));
             Assert.Equal([2], Ints("SELECT TaskID FROM Entity_Photo"));
-            Assert.True(PhotoData.UpdatePhoto(new EntityPhoto { PhotoID = 1, EntityID = 7, ImageFileName = "b.jpg" }));
-            Assert.Equal("b.jpg", PhotoData.GetAllPhotosByEntityId("7").Single().ImageFileName);
+            Assert.True(PhotoData.UpdatePhoto(new EntityPhoto { PhotoID = 1, EntityID = 7, ImageFileName = "b.jpg", TaskID = 2 }));
+            Assert.Equal(("b.jpg", 2), PhotoData.GetAllPhotosByEntityId("7").Select(p => (p.ImageFileName, p.TaskID)).Single());
             DataService.ExecuteDelete<TaskNoAccess>(1);
             Assert.Equal([2], Ints("SELECT NoAccessId FROM Task_NoAccess"));
+        }
+
+        [Fact]
+        public void ReportPagesGetTheReportAsWritten_AuthorizationMayCarryAScheme()
+        {
+            foreach (var app in FieldHead.Heads.Keys)
+            {
+                FieldHead.Start(app, Folder, _url);
+                var page = AppSettings.SyncTaskService.GetReportViewAsync("{\"TaskID\":1,\"Note\":\"Tap & valve + 5% = café\"}");
+                Assert.Contains("<td>Tap & valve + 5% = café</td>", System.Net.WebUtility.HtmlDecode(page));
+            }
+            var headers = new Dictionary<string, string> { ["Authorization"] = "Bearer 6f1c" };
+            Assert.True(RESTService.CallAsync<bool>(RequestType.GET, "api/system/canconnect", optionalHeaders: headers).Result.Success);
         }
     }
 }

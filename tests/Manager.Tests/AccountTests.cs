@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Android;
 using CalveLix.Shared;
+using CalveLix.Shared.Data;
 using CalveLix.Shared.Encryption;
 using CalveLix.Shared.Forms.Components.Accounts.Views;
 using CalveLix.Shared.Forms.Interfaces;
@@ -39,8 +40,14 @@ namespace Manager.Tests
             Assert.Contains("Cannot sign in at this time", Launcher.Toasts);
             Assert.IsType<LoginPage>(Launcher.MainPage);
 
-            AppHost.SignIn(AppHost.Email, AppHost.Password);
+            // With AutoSync off the main page opens at once.
+            AppSettings.SyncSettings.AutoSync = false;
+            try { AppHost.SignIn(AppHost.Email, AppHost.Password); }
+            finally { AppSettings.SyncSettings.AutoSync = true; }
             Assert.IsType<MainMasterDetailPage>(Launcher.MainPage);
+            Assert.Equal("Care Assistant", Scalar<string>("SELECT JobTitle FROM Account WHERE IsLocalAccount = 1"));
+            Launcher.Run(() => AccountData.GetLocalUser());
+            Assert.Equal("01000 000001", AppSettings.LocalUser.Phone);
             var enc = Scalar<string>("SELECT PEncrypted FROM Account WHERE IsLocalAccount = 1");
             Assert.NotEqual(AppHost.Password, enc);
             Assert.Equal(AppHost.Password, new Decryptor().Decrypt(enc, AppSettings.SaltKey));
@@ -69,7 +76,7 @@ namespace Manager.Tests
             foreach (var (email, msg) in new[]
             {
                 ("fay.sso@example.com", "Could not send password reminder, please try again"),
-                ("nobody@example.com", "Sorry but that Email address is not recognised"),
+                ("nobody@example.travel", "Sorry but that Email address is not recognised"),
                 ("carl.locked@example.com", "Password cannot be reset as the account is locked"),
                 ("dina.retired@example.com", "Password cannot be reset as the account is retired"),
                 ("evan.new@example.com", "Password cannot be reset as the account has not been activated"),

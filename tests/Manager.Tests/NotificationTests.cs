@@ -130,7 +130,7 @@ namespace Manager.Tests
 
             Open("New course assigned");
             AppHost.WaitPage<WebViewPage>();
-            Assert.Equal(AppHost.Url + "Account/TakeCourseByUserID/?courseID=101&userEmail=anna.hughes@example.com&isFromMobile=true", Launcher.WebView.Url);
+            Assert.Equal(AppHost.Url + "Account/TakeCourseByUserID/?courseID=101&userEmail=anna.hughes%40example.com&isFromMobile=true", Launcher.WebView.Url);
             Leave();
 
             Open("Qualification due");

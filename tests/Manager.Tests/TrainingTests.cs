@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -43,15 +44,18 @@ namespace Manager.Tests
         }
 
         // The course page's data-message of the named button, handed to the bridge as the page's script does.
-        static void Press(string button)
+        static string Message(string button) =>
+            WebUtility.HtmlDecode(Regex.Match(Launcher.WebView.Html, "data-message=\"([^\"]*)\"[^>]*>" + Regex.Escape(button) + "<").Groups[1].Value);
+
+        static void Press(string button) => Send(Message(button));
+
+        static void Send(string message)
         {
-            var html = Launcher.WebView.Html;
-            var m = Regex.Match(html, "data-message=\"([^\"]*)\"[^>]*>" + Regex.Escape(button) + "<");
-            Launcher.WebView.InvokeJavascriptInterface("jsBridge", "invokeAction", WebUtility.HtmlDecode(m.Groups[1].Value));
+            Launcher.WebView.InvokeJavascriptInterface("jsBridge", "invokeAction", message);
             Launcher.WaitIdle();
         }
 
-        static string CourseUrl(int id) => AppHost.Url + $"Account/TakeCourseByUserID/?courseID={id}&userEmail={AppHost.Email}&isFromMobile=true";
+        static string CourseUrl(int id) => AppHost.Url + $"Account/TakeCourseByUserID/?courseID={id}&userEmail={Uri.EscapeDataString(AppHost.Email)}&isFromMobile=true";
 
         static void WaitCourse(int id)
         {
@@ -77,7 +81,15 @@ namespace Manager.Tests
         [Fact]
         public void J9_ListIsFetchedStoredSearchedFilteredAndSorted()
         {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            try { ListIsFetchedStoredSearchedFilteredAndSorted(); } finally { CultureInfo.DefaultThreadCurrentCulture = culture; }
+        }
+
+        static void ListIsFetchedStoredSearchedFilteredAndSorted()
+        {
             AppHost.Start(signIn: true);
+            // On a device whose calendar is not the Gregorian one the server's dates are written in.
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("ar-SA");
             Open<TrainingPage>("My Training");
             Assert.Equal("103,101,102,104", Rows());
             Assert.Equal(4, Sql<int>("SELECT COUNT(*) FROM Training WHERE CourseId IN (101, 102, 103, 104)"));
@@ -169,6 +181,16 @@ namespace Manager.Tests
 
             Launcher.Tap("Continue");
             WaitCourse(101);
+            // A completion whose result can't be read is logged; one the server refuses (an unknown token) fails three times and says so.
+            var pass = Newtonsoft.Json.Linq.JObject.Parse(Message("Finish (pass)"));
+            pass["Data"]["Trace"] = "{\"cmi.suspend_data\":\"{\\\"_isComplete\\\":true\"}";
+            Send(pass.ToString());
+            Assert.True(Launcher.WaitFor(() => File.ReadAllText(Path.Combine(AppHost.DataDir, "external", "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log")).Contains("DataFromJavascript")));
+            pass = Newtonsoft.Json.Linq.JObject.Parse(Message("Finish (pass)"));
+            pass["Data"]["Authorization"] = Guid.NewGuid();
+            Send(pass.ToString());
+            Assert.True(Launcher.WaitFor(() => Launcher.Toasts.Contains("Error while uploading data, Kindly close and open the training page")));
+            // The next completion is still sent.
             Press("Finish (pass)");
             Assert.True(Launcher.WaitFor(() => AppHost.ServerState()["traces"].Any()));
             Assert.Equal("Completed", Sql<string>("SELECT Result FROM Training WHERE CourseId = 101"));

@@ -29,7 +29,7 @@ namespace CalveLix
         /// </summary>
         public const string FORMAT_DATEDISPLAY = "dd/MM/yyyy HH:mm";
         public const string FORMAT_DATEONLYDISPLAY = "dd/MM/yyyy";
-        public const string FORMAT_DATETIMEDEFAULT = "yyyyMMddhhmmss";
+        public const string FORMAT_DATETIMEDEFAULT = "yyyyMMddHHmmss";
         /// <summary>
         /// Year-first 24-hour form with milliseconds, where 'fff' always gives three digits (7 ms
         /// prints as "007"). The T between date and time and the '-' signs are copied literally,
@@ -507,10 +507,10 @@ namespace CalveLix
         /// REGEX_NUMBER above accepts one or more ASCII digits only, so "", "-5" and "1.5" all
         /// fail. This pattern is anchored at both ends too. It requires word characters, dots or
         /// hyphens, then '@', then one label of word characters or hyphens, then one or more
-        /// suffixes, each a dot followed by two or three word characters. In .NET, \w also matches
+        /// suffixes, each a dot followed by two or more word characters. In .NET, \w also matches
         /// non-ASCII letters and digits.
         /// </summary>
-        public const string REGEX_EMAIL = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$";
+        public const string REGEX_EMAIL = @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$";
         /// <summary>
         /// Two alternatives. The first takes only upper-case letters: a letter, a digit, a digit or
         /// W, an optional space or hyphen, and four letters or digits. The second gives both cases
@@ -518,7 +518,7 @@ namespace CalveLix
         /// letters and digits, any number of spaces, and a digit followed by two letters from a
         /// restricted set.
         /// </summary>
-        public const string REGEX_POSTCODE = @"^([AC-FHKNPRTV-Y]{1}[0-9]{1}[0-9W]{1}[ \-]?[0-9AC-FHKNPRTV-Y]{4})|((([gG][iI][rR] {0,}0[aA]{2})|((([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y]?[0-9][0-9]?)|(([a-pr-uwyzA-PR-UWYZ][0-9][a-hjkstuwA-HJKSTUW])|([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y][0-9][abehmnprv-yABEHMNPRV-Y]))) {0,}[0-9][abd-hjlnp-uw-zABD-HJLNP-UW-Z]{2})))$";
+        public const string REGEX_POSTCODE = @"^(([AC-FHKNPRTV-Y]{1}[0-9]{1}[0-9W]{1}[ \-]?[0-9AC-FHKNPRTV-Y]{4})|((([gG][iI][rR] {0,}0[aA]{2})|((([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y]?[0-9][0-9]?)|(([a-pr-uwyzA-PR-UWYZ][0-9][a-hjkstuwA-HJKSTUW])|([a-pr-uwyzA-PR-UWYZ][a-hk-yA-HK-Y][0-9][abehmnprv-yABEHMNPRV-Y]))) {0,}[0-9][abd-hjlnp-uw-zABD-HJLNP-UW-Z]{2}))))$";
 
 
 

@@ -28,9 +28,8 @@ namespace CalveLix.Data
 
         public bool HasIncompleteAudit()
         {
-           
-            return TrainingData.CompletedCourseExists();
-            
+            // The Manager has no audits.
+            return false;
         }
 
         public object GetUploadItem(int id)

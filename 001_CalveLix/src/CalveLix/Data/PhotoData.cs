@@ -58,15 +58,15 @@ namespace CalveLix.Data
         {
             try
             {
-                // Only these five fields are copied into the update object, so TaskID is not
-                // carried over.
+                // Only these six fields are copied into the update object.
                 DataService.ExecuteUpdate(new EntityPhoto()
                 {
                     PhotoID = photo.PhotoID,
                     EntityID = photo.EntityID,
                     ImageFileName = photo.ImageFileName,
                     ImageExtension = photo.ImageExtension,
-                    Timestamp = photo.Timestamp
+                    Timestamp = photo.Timestamp,
+                    TaskID = photo.TaskID
                 });
                 return true;
             }

@@ -135,7 +135,7 @@ namespace Manager.CommonClass
                         else
                         {
                             string url = string.Format(AppSettings.ElearningViewerUrl + "Account/TakeCourseByUserID/?courseID={0}&userEmail={1}&isFromMobile=true", courseId,
-                            AppSettings.LocalUser.Username);
+                            Uri.EscapeDataString(AppSettings.LocalUser.Username));
 
                             WebViewPage.IsShowLoading = true;
                             MainMasterDetailPage.PushPageAction?.Invoke(new WebViewPage());
@@ -230,7 +230,7 @@ namespace Manager.CommonClass
             {
                 var persFolderPath = System.Environment.GetFolderPath(
                 System.Environment.SpecialFolder.MyDocuments);
-                byte[] bytes = Convert.FromBase64String(base64.Result);
+                byte[] bytes = Convert.FromBase64String(base64?.Result ?? string.Empty);
 
                 string fileName = $"{title} Certificate";
                 foreach (char invalidChar in System.IO.Path.GetInvalidFileNameChars())
@@ -302,9 +302,9 @@ namespace Manager.CommonClass
                     htmlSource = htmlSource2;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                DependencyService.Get<ILoggerException>().LogErrors(nameof(NotificationNavigation), nameof(GetDataAsync), ex.Message, ex, ex.StackTrace);
             }
             finally
             {

@@ -102,7 +102,7 @@ namespace Manager.ViewModels
                     TrainingData.UpdateTrainingStatus(Training.CourseId);
                 }
 
-                string url = string.Format(AppSettings.ElearningViewerUrl + "Account/TakeCourseByUserID/?courseID={0}&userEmail={1}&isFromMobile=true", Training.CourseId, AppSettings.LocalUser.Username);
+                string url = string.Format(AppSettings.ElearningViewerUrl + "Account/TakeCourseByUserID/?courseID={0}&userEmail={1}&isFromMobile=true", Training.CourseId, Uri.EscapeDataString(AppSettings.LocalUser.Username));
                 WebViewPage.IsShowLoading = true;
                 MainMasterDetailPage.PushPageAction?.Invoke(new WebViewPage());
 

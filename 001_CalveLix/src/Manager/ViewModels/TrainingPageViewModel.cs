@@ -387,7 +387,7 @@ namespace Manager.ViewModels
                 SearchFilteredItems = FilterItems
                     ?.Where(x =>
                         x.CourseTitle.ToLower().Contains(SearchText) ||
-                        x.RenewalDate.ToLower().Contains(SearchText) ||
+                        x.RenewalDate?.ToLower().Contains(SearchText) == true ||
                         x.Result.ToLower().Contains(SearchText))
                         ?.ToList();
             }
@@ -477,8 +477,8 @@ namespace Manager.ViewModels
                             {
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Course Title", Order= x => x.CourseTitle},
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Course Type", Order= x => x.CourseTypeName},
-                                new ToolbarItemModel{ImagePath="arrow_down.png", MenuText="Due Date", Order= x => !string.IsNullOrEmpty(x.RenewalDate) ? DateTime.ParseExact(x.RenewalDate, "dd/MM/yyyy", null) : DateTime.MinValue},
-                                new ToolbarItemModel{ImagePath= string.Empty, MenuText="Completion Date", Order= x => !string.IsNullOrEmpty(x.CompletionDate) ? DateTime.ParseExact(x.CompletionDate, new[] { "dd/MM/yyyy", "dd/MM/yyyy HH:mm" }, null, System.Globalization.DateTimeStyles.None) : DateTime.MinValue},
+                                new ToolbarItemModel{ImagePath="arrow_down.png", MenuText="Due Date", Order= x => !string.IsNullOrEmpty(x.RenewalDate) ? DateTime.ParseExact(x.RenewalDate, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue},
+                                new ToolbarItemModel{ImagePath= string.Empty, MenuText="Completion Date", Order= x => !string.IsNullOrEmpty(x.CompletionDate) ? DateTime.ParseExact(x.CompletionDate, new[] { "dd/MM/yyyy", "dd/MM/yyyy HH:mm" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None) : DateTime.MinValue},
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Status", Order= x => x.Result }
                             };
                 MenuItems = new ObservableCollection<ToolbarItemModel>(l);
@@ -525,7 +525,7 @@ namespace Manager.ViewModels
                     }
                 }
 
-                TrainingList = new ObservableCollection<Training>(TrainingData.GetTrainings().OrderByDescending(x => !string.IsNullOrEmpty(x.RenewalDate) ? DateTime.ParseExact(x.RenewalDate, "dd/MM/yyyy", null) : DateTime.MinValue));
+                TrainingList = new ObservableCollection<Training>(TrainingData.GetTrainings().OrderByDescending(x => !string.IsNullOrEmpty(x.RenewalDate) ? DateTime.ParseExact(x.RenewalDate, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture) : DateTime.MinValue));
                 AllItems = new ObservableCollection<Training>(TrainingData.GetTrainings());
                 FilterItems = AllItems.ToList();
                 SearchFilteredItems = AllItems.ToList();

@@ -17,12 +17,12 @@ namespace CalveLix.Models.Sync
         public bool HasData()
         {
             return 
-                this.Tasks.Length > 0 ||
-                this.AssetType.Length > 0 ||
-                this.AssetSpace.Length > 0 ||
-                this.EntitySchematic.Length > 0 ||
-                this.NoAccessReason.Length > 0 ||
-                RemoveTasks.Length > 0;
+                this.Tasks?.Length > 0 ||
+                this.AssetType?.Length > 0 ||
+                this.AssetSpace?.Length > 0 ||
+                this.EntitySchematic?.Length > 0 ||
+                this.NoAccessReason?.Length > 0 ||
+                RemoveTasks?.Length > 0;
         }
 
         public bool HasTasks() { 

@@ -71,7 +71,7 @@ namespace CalveLix.Shared.Api
         {
             try
             {
-                byte[] byteArray = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, data));
+                byte[] byteArray = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
 
                 var request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl+WEB_REPORTASSETAUDITORURL);
                 request.Method = "POST";
@@ -82,8 +82,9 @@ namespace CalveLix.Shared.Api
                     requestStream.Write(byteArray, 0, byteArray.Length);
                 }
 
-                var response = (HttpWebResponse)request.GetResponse();
-                return new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    return reader.ReadToEnd();
             }
             catch
             {

@@ -61,9 +61,8 @@ namespace CalveLix.Shared.Api
         {
             try
             {
-                // data follows "report=" as given, and ASCII encoding replaces every non-ASCII
-                // character with '?'.
-                var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, data));
+                // data follows "report=" form-encoded, so the encoded text is all ASCII.
+                var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
 
                 var request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTASSETAUDITORURL);
                 request.Method = "POST";
@@ -75,9 +74,9 @@ namespace CalveLix.Shared.Api
                 }
 
                 // This call waits synchronously for the web form's reply.
-                var response = (HttpWebResponse)request.GetResponse();
-
-                return new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    return reader.ReadToEnd();
             }
             catch
             {

@@ -3,6 +3,7 @@
  * its path. The server's bool is returned unchanged.
  */
 using CalveLix.Shared.Api.Base;
+using System;
 using System.Threading.Tasks;
 
 namespace CalveLix.Shared.Api
@@ -13,7 +14,7 @@ namespace CalveLix.Shared.Api
 
         public static async Task<ServiceResponse<bool>> ForgottenPasswordAsync(string email)
         {
-            return await RESTService.CallAsync<bool>(RequestType.POST, string.Format(WEBMETHOD_REGISTERPASSWORDRESET, email));
+            return await RESTService.CallAsync<bool>(RequestType.POST, string.Format(WEBMETHOD_REGISTERPASSWORDRESET, Uri.EscapeDataString(email)));
         }
     }
 }

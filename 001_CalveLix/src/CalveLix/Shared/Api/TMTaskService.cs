@@ -60,9 +60,9 @@ namespace CalveLix.Shared.Api
         {
             try
             {
-                // The body is "report=" followed by data. ASCII encoding turns any character
-                // outside ASCII into '?'.
-                var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, data));
+                // The body is "report=" followed by data form-encoded, so the encoded text is all
+                // ASCII.
+                var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
 
                 var request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTASSETAUDITORURL);
                 request.Method = "POST";
@@ -74,9 +74,9 @@ namespace CalveLix.Shared.Api
                 }
 
                 // GetResponse blocks the calling thread until the web form replies.
-                var response = (HttpWebResponse)request.GetResponse();
-
-                return new StreamReader(response.GetResponseStream()).ReadToEnd();
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    return reader.ReadToEnd();
             }
             catch
             {

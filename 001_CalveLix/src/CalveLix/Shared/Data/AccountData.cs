@@ -24,7 +24,7 @@ namespace CalveLix.Shared.Data
             var results = DataService.ExecuteQuery<UserAccount>(
                 @"SELECT PersonID, OrgID, Email, PEncrypted, Salutation, FullName, Address, Country, Postcode, 
                 JobTitle, LastSignIn, UserPermissionIDs, CompanyName, OrgAddress, OrgPostcode, OrgCountry,
-                OrgPhone, OrgModuleIDs, UniqueNo, DocumentTypeId FROM Account WHERE IsLocalAccount = 1");
+                OrgPhone, OrgModuleIDs, Phone, UniqueNo, DocumentTypeId FROM Account WHERE IsLocalAccount = 1");
 
             // With no row, AppSettings.LocalUser is left as it was.
             if (results == null || !results.Any())
@@ -46,10 +46,10 @@ namespace CalveLix.Shared.Data
         public static void SetLocalUser(UserAccount acc)
         {
             DataService.ExecuteNonQuery($@"INSERT OR REPLACE INTO ACCOUNT (PersonID, OrgID, Email, PEncrypted, Salutation,
-                FullName, Address, Country, PostCode, LastSignIn, UserPermissionIDs, IsLocalAccount, CompanyName, OrgAddress,
+                FullName, Address, Country, PostCode, JobTitle, LastSignIn, UserPermissionIDs, IsLocalAccount, CompanyName, OrgAddress,
                 OrgPostcode, OrgCountry, OrgPhone, OrgModuleIDs, Phone, UniqueNo, DocumentTypeId) VALUES 
                 ({acc.PersonID}, {acc.OrgID}, '{acc.Email.OverrideSingleQuote()}', '{SqlText(acc.PEncrypted)}', '{acc.Salutation.OverrideSingleQuote()}', '{acc.FullName.OverrideSingleQuote()}', '{acc.Address.OverrideSingleQuote()}', '{acc.Country.OverrideSingleQuote()}',
-                '{acc.PostCode.OverrideSingleQuote()}', '{SqlText(acc.LastSignIn)}', '{SqlText(acc.UserPermissionIDs)}', 1, '{acc.CompanyName.OverrideSingleQuote()}', '{acc.OrgAddress.OverrideSingleQuote()}', '{acc.OrgPostCode.OverrideSingleQuote()}', '{acc.OrgCountry.OverrideSingleQuote()}',
+                '{acc.PostCode.OverrideSingleQuote()}', '{acc.JobTitle.OverrideSingleQuote()}', '{SqlText(acc.LastSignIn)}', '{SqlText(acc.UserPermissionIDs)}', 1, '{acc.CompanyName.OverrideSingleQuote()}', '{acc.OrgAddress.OverrideSingleQuote()}', '{acc.OrgPostCode.OverrideSingleQuote()}', '{acc.OrgCountry.OverrideSingleQuote()}',
                 '{acc.OrgPhone.OverrideSingleQuote()}', '{SqlText(acc.OrgModuleIDs)}', '{acc.Phone.OverrideSingleQuote()}', '{acc.UniqueNo.DefaultSql()}', {acc.DocumentTypeId.GetValueOrDefault()})");
             AppSettings.LocalUser = acc;
         }

@@ -131,7 +131,7 @@ namespace CalveLix.Shared.Data
 
         public static void CourseCompleted(int courseId)
         {
-            DataService.ExecuteNonQuery($"UPDATE Training SET Result = 'Completed', CompletionDate ='{DateTime.Now.ToString("dd/MM/yyyy HH:mm")}' WHERE CourseId = {courseId}");
+            DataService.ExecuteNonQuery($"UPDATE Training SET Result = 'Completed', CompletionDate ='{DateTime.Now.ToString("dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture)}' WHERE CourseId = {courseId}");
         }
     }
 }

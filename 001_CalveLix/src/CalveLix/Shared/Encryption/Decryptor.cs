@@ -66,10 +66,10 @@ namespace CalveLix.Shared.Encryption
 
         private byte[] DecryptAesCbcPkcs7(byte[] encrypted, byte[] key, byte[] iv)
         {
-            Aes aesAlg = Aes.Create();  
+            using Aes aesAlg = Aes.Create();  
             aesAlg.Mode = CipherMode.CBC;
             aesAlg.Padding = PaddingMode.PKCS7;
-            ICryptoTransform decryptor = aesAlg.CreateDecryptor(key, iv);  
+            using ICryptoTransform decryptor = aesAlg.CreateDecryptor(key, iv);  
 
             string plaintext;  
             using (MemoryStream msDecrypt = new MemoryStream(encrypted))  
@@ -131,7 +131,8 @@ namespace CalveLix.Shared.Encryption
 
         /// <summary>
         /// Recomputes the HMAC over the unpacked components and compares it byte by byte. It
-        /// returns false on a length mismatch or at the first differing byte.
+        /// returns false on a length mismatch; otherwise every byte is compared, so the time taken
+        /// does not tell how many leading bytes match.
         /// </summary>
         private bool HmacIsValid(PayloadComponents components, string keyPass)
         {
@@ -142,15 +143,13 @@ namespace CalveLix.Shared.Encryption
                 return false;
             }
 
+            var difference = 0;
             for (int i = 0; i < components.Hmac.Length; i++)
             {   
-                if (hmac[i] != components.Hmac[i])
-                {
-                    return false;
-                }
+                difference |= hmac[i] ^ components.Hmac[i];
             }
 
-            return true;
+            return difference == 0;
         }
     }
 }

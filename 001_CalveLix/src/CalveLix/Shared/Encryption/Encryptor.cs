@@ -73,10 +73,10 @@ namespace CalveLix.Shared.Encryption
         /// </summary>
         private byte[] EncryptAesCbcPkcs7(byte[] plaintext, byte[] key, byte[] iv)
         {
-            Aes aesAlg = Aes.Create();  
+            using Aes aesAlg = Aes.Create();  
             aesAlg.Mode = CipherMode.CBC;
             aesAlg.Padding = PaddingMode.PKCS7;
-            ICryptoTransform encryptor = aesAlg.CreateEncryptor(key, iv);  
+            using ICryptoTransform encryptor = aesAlg.CreateEncryptor(key, iv);  
 
             byte[] encrypted;
             

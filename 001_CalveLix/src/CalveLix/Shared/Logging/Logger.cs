@@ -171,7 +171,7 @@ namespace CalveLix.Shared.Logging
                 using (File.Create(logFilePath))
                 { }
 
-                File.AppendAllText(logFilePath, string.Format("Device Name: {0}{1}App Version: {2}{1}Environment: {1}{3}",
+                File.AppendAllText(logFilePath, string.Format("Device Name: {0}{1}App Version: {2}{1}Environment: {3}{1}",
                     AppSettings.AppSpecificConfig.DeviceName, System.Environment.NewLine, AppSettings.AppSpecificConfig.AppVersion,
                     AppSettings.AppSpecificConfig.EnvName));
                 if (AppSettings.LocalUser != null)
@@ -265,7 +265,7 @@ namespace CalveLix.Shared.Logging
                 using (File.Create(AppSettings.LogFilePath))
                 { }
 
-                File.AppendAllText(AppSettings.LogFilePath, string.Format("Device Name: {0}{1}App Version: {2}{1}Environment: {1}{3}",
+                File.AppendAllText(AppSettings.LogFilePath, string.Format("Device Name: {0}{1}App Version: {2}{1}Environment: {3}{1}",
                     AppSettings.AppSpecificConfig.DeviceName, System.Environment.NewLine, AppSettings.AppSpecificConfig.AppVersion, AppSettings.AppSpecificConfig.EnvName));
                 
                 if (AppSettings.LocalUser != null)

@@ -114,7 +114,7 @@ namespace CalveLix.Shared.Sync
 
                     if (result.Success || result.ErrorCode == RESULT_NOPERMISSION || result.ErrorCode == RESULT_ALREADYCOMPLETE || result.ErrorCode == RESULT_DUPLICATE)
                     {
-                        if (currentItemId == null || Convert.ToInt32(currentItemId) != uitem.Task.AssetID)
+                        if (currentItemId == null || Convert.ToInt32(currentItemId) != uitem.Task.TaskID)
                         {
                             // remove the upload data
                             Logger.LogInfo(CLASSNAME, "UploadSync", "Data uploaded successfully, clearing local data");

@@ -161,7 +161,8 @@ namespace CalveLix.Shared.Sync
             finally
             {
                 IsSynchronizing = false;
-                _timer.Enabled = true;
+                if (_timer != null)
+                    _timer.Enabled = true;
 
                 SyncCompleted?.Invoke();
             }

@@ -71,7 +71,7 @@ namespace CalveLix.Shared.Api.Base
                         {
                             if(header.Key == "Authorization")
                             {
-                                request.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(header.Value); 
+                                request.DefaultRequestHeaders.Authorization = AuthenticationHeaderValue.Parse(header.Value); 
                             }
                             else
                             {
@@ -106,7 +106,7 @@ namespace CalveLix.Shared.Api.Base
                         var nuResponse = await AccountService.MobileLoginAsync(new UserLogin { Email = AppSettings.LocalUser.Email, Password = AppSettings.LocalUser.Password });
                         if (nuResponse.Success)
                         {
-                            return await CallAsync<T>(type, webMethod, content);
+                            return await CallAsync<T>(type, webMethod, content, server, optionalHeaders);
                         }
                     }
                     else

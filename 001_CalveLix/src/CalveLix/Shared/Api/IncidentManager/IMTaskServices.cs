@@ -46,9 +46,8 @@ namespace CalveLix.Shared.Api.IncidentManager
         /// </summary>
         public string GetReportViewAsync(string data)
         {
-            // data follows "report=" unchanged, and any non-ASCII character becomes '?' under
-            // ASCII encoding.
-            var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, data));
+            // data follows "report=" form-encoded, so the encoded text is all ASCII.
+            var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
 
             var request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTASSETAUDITORURL);
             request.Method = "POST";
@@ -61,9 +60,9 @@ namespace CalveLix.Shared.Api.IncidentManager
 
             // There is no try/catch here, so a WebException from a failed request or an HTTP error
             // status reaches the caller instead of becoming null.
-            var response = (HttpWebResponse)request.GetResponse();
-
-            return new StreamReader(response.GetResponseStream()).ReadToEnd();
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                return reader.ReadToEnd();
         }
 
         public async Task<ServiceResponse<bool>> SendCompletedTaskAsync(object uploadData)

@@ -81,7 +81,7 @@ namespace CalveLix.Shared.Data.IM
                 DataService.ExecuteUpdate(mappedPerson);
             }
 
-            return DataService.ExecuteScalar<int>("SELECT MAX(MappingID) FROM Map_Incident_Person");
+            return isUpdate ? person.MapID : DataService.ExecuteScalar<int>("SELECT MAX(MappingID) FROM Map_Incident_Person");
         }
 
         public static void DeletePerson(Map_Incident_Person person)

@@ -47,7 +47,7 @@ namespace CalveLix.Shared.Forms.CustomClasses
 
         public bool GoBack()
         {
-            GoBackEventListener(this, EventArgs.Empty);
+            GoBackEventListener?.Invoke(this, EventArgs.Empty);
             return CanGoBack;
         }
     }

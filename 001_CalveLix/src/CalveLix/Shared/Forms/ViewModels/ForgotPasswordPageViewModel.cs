@@ -213,7 +213,7 @@ namespace CalveLix.Shared.Forms.ViewModels
 
                 if (
                     !System.Text.RegularExpressions.Regex.Match(Email,
-                            @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$")
+                            @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$")
                         .Success)
                 {
                     MsgColor = Color.FromHex("#FF2635");
@@ -244,7 +244,9 @@ namespace CalveLix.Shared.Forms.ViewModels
 
                     switch (response.ErrorCode)
                     {
-                        // The value -1 and the three reset-failure codes share one retry message.
+                        // The value -1, the three reset-failure codes and any code not listed here
+                        // share one retry message.
+                        default:
                         case -1:
                         case (int)ResponseErrorCode.ECPasswordResetFailed:
                         case (int)ResponseErrorCode.ECPasswordResetFailed2:
@@ -263,12 +265,10 @@ namespace CalveLix.Shared.Forms.ViewModels
                         case (int)ResponseErrorCode.ECAccountNotActive:
                             MsgText = @"Password cannot be reset as the account has not been activated";
                             break;
-                        default:
-                            return;
                     }
                 }
 
-                // Reached after success or a recognised error code, and hides the indicator.
+                // Reached after success or any error code, and hides the indicator.
                 IsIndicatorVisible = false;
             }
             catch (Exception ex)

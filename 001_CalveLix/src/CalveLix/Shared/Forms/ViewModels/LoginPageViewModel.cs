@@ -187,13 +187,13 @@ namespace CalveLix.Shared.Forms.ViewModels
                     await DependencyService.Get<ILoginInitialSetup>().InsertNotificationTokenAsync();
                     if (getAccountResponse.Success)
                     {
-                        // With the account fetched, the main menu opens only after the sync
-                        // finishes, and only when AutoSync is on.
+                        // With the account fetched, the main menu opens after the sync finishes
+                        // when AutoSync is on, and at once when it is off.
                         if (AppSettings.SyncSettings.AutoSync)
                         {
                             await Sync.SyncService.Instance.RunSynchronizeAsync(false);
-                            DependencyService.Get<IMenuNavigation>().StartAct(ActivityList.Main);
                         }
+                        DependencyService.Get<IMenuNavigation>().StartAct(ActivityList.Main);
                     }
                     else
                     {

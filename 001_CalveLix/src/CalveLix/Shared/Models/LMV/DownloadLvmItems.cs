@@ -32,7 +32,7 @@ namespace CalveLix.Shared.Models.LMV
 
         public bool HasData()
         {
-            if( Tasks.Length > 0 || MapTaskObservations.Length > 0)
+            if( Tasks?.Length > 0 || MapTaskObservations?.Length > 0)
             {
                 return true;
             }

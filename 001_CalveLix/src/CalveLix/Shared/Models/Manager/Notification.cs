@@ -46,6 +46,7 @@ namespace CalveLix.Shared.Models.Manager
         {
             get
             {
+                if (CreatedDatetime == null) return string.Empty;
                 var ts = new TimeSpan(DateTime.Now.Ticks - DateTime.Parse(CreatedDatetime).Ticks);
                 double delta = Math.Abs(ts.TotalSeconds);
 
@@ -77,7 +78,7 @@ namespace CalveLix.Shared.Models.Manager
                     return ts.Days.ToString() + " days";
 
                 if (delta < 12 * MONTH)
-                    return " months";
+                    return (ts.Days / 30).ToString() + " months";
 
                 return string.Empty;
             }

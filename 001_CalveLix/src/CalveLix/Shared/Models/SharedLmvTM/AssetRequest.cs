@@ -89,7 +89,8 @@ namespace CalveLix.Shared.Models.SharedLmvTM
             set
             {
                 _duedatetext = value;
-                DueDate = DateTime.ParseExact(value, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                DateTime.TryParseExact(value, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var dueDate);
+                DueDate = dueDate;
             }
         }
         public DateTime DueDate { get; private set; }

@@ -15,11 +15,11 @@ namespace CalveLix.Shared.Forms.Components.Network
                 return NetworkState.NoNetwork;
             }
 
-            if (profiles.FirstOrDefault() == ConnectionProfile.WiFi) {
+            if (profiles.Contains(ConnectionProfile.WiFi)) {
                 return NetworkState.WiFi;
             }
 
-            if (profiles.FirstOrDefault() == ConnectionProfile.Cellular) {
+            if (profiles.Contains(ConnectionProfile.Cellular)) {
                 return NetworkState.Mobile;
             }
 
@@ -30,7 +30,7 @@ namespace CalveLix.Shared.Forms.Components.Network
         {
             var profiles = Connectivity.ConnectionProfiles;
 
-            if (profiles.FirstOrDefault() == ConnectionProfile.Cellular) {
+            if (profiles.Contains(ConnectionProfile.Cellular)) {
                 return true;
             }
 
@@ -48,7 +48,7 @@ namespace CalveLix.Shared.Forms.Components.Network
             }
             else
             {
-                if (profiles.FirstOrDefault() == ConnectionProfile.WiFi)
+                if (profiles.Contains(ConnectionProfile.WiFi))
                 {
                     return true;
                 }
@@ -64,7 +64,7 @@ namespace CalveLix.Shared.Forms.Components.Network
         {
             var profiles = Connectivity.ConnectionProfiles;
 
-            if (profiles.FirstOrDefault() == ConnectionProfile.WiFi)
+            if (profiles.Contains(ConnectionProfile.WiFi))
             {
                 return true;
             }

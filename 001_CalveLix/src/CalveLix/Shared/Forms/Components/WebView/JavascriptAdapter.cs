@@ -3,7 +3,7 @@
  * reads only the function type, then hands the raw string to a handler that parses it again into
  * its own typed model. SCORM traces update local course records and report completion to the
  * server, alert messages open a popup, and report requests download a file and pass it to the
- * platform's file handler. One static retry counter is shared by all trace uploads.
+ * platform's file handler. Each completion counts its own upload attempts.
  */
 using CalveLix.Shared.Api;
 using CalveLix.Shared.Data;
@@ -24,13 +24,7 @@ namespace CalveLix.Shared.Forms.Components.WebView
     /// </summary>
     public static class JavascriptAdapter
     {
-        /// <summary>
-        /// Counts upload attempts for the current completion. It is reset to zero after a
-        /// successful upload and is shared by every call because the class is static.
-        /// </summary>
-        private static int _retryCount;
-
-        public static void DataFromJavascript(string data)
+        public static async void DataFromJavascript(string data)
         {
             try
             {
@@ -40,7 +34,7 @@ namespace CalveLix.Shared.Forms.Components.WebView
                 switch ((JavascriptFunctionalTypes)converted.Functiontype)
                 {
                     case JavascriptFunctionalTypes.ScormTrace:
-                        ScormTrace(data);
+                        await ScormTrace(data);
                         break;
                     case JavascriptFunctionalTypes.AlertPopup:
                         AlertPopup(data);
@@ -62,7 +56,7 @@ namespace CalveLix.Shared.Forms.Components.WebView
         /// Store the trace and update the mobile as well as server
         /// </summary>
         /// <param name="data"></param>
-        private static async void ScormTrace (string data)
+        private static async Task ScormTrace (string data)
         {
             // Every trace first records the authorization as started and logs the raw trace with
             // the local time, whether or not it is a completion.
@@ -81,27 +75,27 @@ namespace CalveLix.Shared.Forms.Components.WebView
                 if (converted.Data.Trace.ToLower().Contains(checkString.ToLower()))
                 {
                     // The result kept in the trace's "cmi.suspend_data" is parsed as a ScormResult,
-                    // and its IsPassed value decides between Passed and Failed.
+                    // and its IsPassed value decides between Passed and Failed; a trace with no
+                    // result counts as Failed.
                     var traceResult = converted.Data.ScormResult;
-                    TrainingData.UpdateCourseAuthorization(converted.Data.Authorization, traceResult.IsPassed ? UserCourseStatus.Passed : UserCourseStatus.Failed);
+                    TrainingData.UpdateCourseAuthorization(converted.Data.Authorization, traceResult?.IsPassed == true ? UserCourseStatus.Passed : UserCourseStatus.Failed);
                     TrainingData.CourseCompleted(converted.Data.CourseId);
                     // Up to three upload attempts run back to back with no delay. For example, one
-                    // failure followed by a success uses two attempts and resets the count to
-                    // zero.
-                    while (_retryCount < 3)
+                    // failure followed by a success uses two attempts.
+                    var retryCount = 0;
+                    while (retryCount < 3)
                     {
-                        _retryCount++;
+                        retryCount++;
                         var result = await UpdateUserTraceAsync(converted.Data);
                         if (result)
                         {
-                            _retryCount = 0;
                             return;
                         }
                     }
 
                     // This is reached only when every attempt has failed, so the user is told to
                     // reopen the training page.
-                    if (_retryCount == 3)
+                    if (retryCount == 3)
                     {
                         DependencyService.Get<INotification>().Alert("Error while uploading data, Kindly close and open the training page", TSpan.TLong);
                     }
@@ -235,11 +229,11 @@ namespace CalveLix.Shared.Forms.Components.WebView
             // "Safety" becomes "SafetyCertificate". Other platforms receive nothing.
             if(Device.RuntimePlatform == "Android")
             {
-                DependencyService.Get<IFileDialogActivity>().FileDialogActivity(base64.Result, title);
+                DependencyService.Get<IFileDialogActivity>().FileDialogActivity(base64?.Result ?? string.Empty, title);
             }
             else if (Device.RuntimePlatform == "iOS")
             {
-                DependencyService.Get<IDownloadFile>().DownloadFile(base64.Result, $"{title}Certificate");
+                DependencyService.Get<IDownloadFile>().DownloadFile(base64?.Result ?? string.Empty, $"{title}Certificate");
             }
 
         }

@@ -13,17 +13,18 @@ namespace CalveLix.Shared.Models.IncidentManager.Sync
 		public SysIncidentSeverity[] SysIncidentSeveritys { get; set; }
 		public Country[] SysCountries { get; set; }
 
-		public override string ToString() => $"{{ 'Persons':[{string.Join(",", Persons?.Select(x => x.ToString()).ToArray())}], 'Sites':[{string.Join(",", Sites?.Select(x => x.ToString()).ToArray())}],  'Buildings':[{string.Join(",", Buildings?.Select(x => x.ToString()).ToArray())}], 'SysPersonTypes':[{string.Join(",", SysPersonTypes?.Select(x => x.ToString()).ToArray())}], 'SysIncidentTypes':[{string.Join(",", SysIncidentTypes?.Select(x => x.ToString()).ToArray())}], 'SysIncidentSeveritys':[{string.Join(",", SysIncidentSeveritys?.Select(x => x.ToString()).ToArray())}]";
+		public override string ToString() => $"{{ 'Persons':[{string.Join(",", Persons?.Select(x => x.ToString()).ToArray() ?? new string[0])}], 'Sites':[{string.Join(",", Sites?.Select(x => x.ToString()).ToArray() ?? new string[0])}],  'Buildings':[{string.Join(",", Buildings?.Select(x => x.ToString()).ToArray() ?? new string[0])}], 'SysPersonTypes':[{string.Join(",", SysPersonTypes?.Select(x => x.ToString()).ToArray() ?? new string[0])}], 'SysIncidentTypes':[{string.Join(",", SysIncidentTypes?.Select(x => x.ToString()).ToArray() ?? new string[0])}], 'SysIncidentSeveritys':[{string.Join(",", SysIncidentSeveritys?.Select(x => x.ToString()).ToArray() ?? new string[0])}]";
 
 		public bool HasData()
 		{
-			if (Sites?.Length == 0)
-				if (Persons?.Length == 0)
-					if (Buildings?.Length == 0)
-						if (SysPersonTypes?.Length == 0)
-							if (SysIncidentTypes?.Length == 0)
-								if (SysIncidentSeveritys?.Length == 0)
-									return false;
+			if ((Sites?.Length ?? 0) == 0)
+				if ((Persons?.Length ?? 0) == 0)
+					if ((Buildings?.Length ?? 0) == 0)
+						if ((SysPersonTypes?.Length ?? 0) == 0)
+							if ((SysIncidentTypes?.Length ?? 0) == 0)
+								if ((SysIncidentSeveritys?.Length ?? 0) == 0)
+									if ((SysCountries?.Length ?? 0) == 0)
+										return false;
 			return true;
 		}
 	}

@@ -26,6 +26,6 @@ namespace CalveLix.Shared.Models.IncidentManager.Sync
 		public override string ToString() => string.Format(@"{{ 'IncidentID':{0}, 'DateOfIncident':{1}, 'SeverityTypeID':{2}, 'BuildingID':{3}, 'IncidentTypeID':{4}, 'IncidentLocation':{5}, 'Street':{6}, 'Town':{7}, 'CountryCode':{8}, 'PostCode':{9}, 'IncidentDesc':{10}, 'InjuriesSustained':{11}, 'ReportedDate':{12}, 'FirstAidTreatment':{13}, 'IncidentPhotos':[{14}], 'IncidentPersons':[{15}] }}"
 			, IncidentID, DateOfIncident, SeverityTypeID, BuildingID, IncidentTypeID, IncidentLocation, Street, Town, CountryCode, PostCode, IncidentDesc, InjuriesSustained, ReportedDate, FirstAidTreatment
 			, string.Join(",", IncidentPhotos?.Select(x => x.ToString()).ToArray() ?? new string[]{"No Photos Available"})
-			, string.Join(",", IncidentPersons?.Select(x => x.ToString()).ToArray()));
+			, string.Join(",", IncidentPersons?.Select(x => x.ToString()).ToArray() ?? new string[0]));
 	}
 }

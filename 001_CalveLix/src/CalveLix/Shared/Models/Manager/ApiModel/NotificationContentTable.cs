@@ -18,7 +18,7 @@ namespace CalveLix.Shared.Models.Manager.ApiModel
 		{
 			get
 			{
-				_lastUpdateDateTime = DateTime.Parse(LastUpdateDateTimeApi);
+				_lastUpdateDateTime = LastUpdateDateTimeApi == null ? (DateTime?)null : DateTime.Parse(LastUpdateDateTimeApi);
 				return _lastUpdateDateTime;
 			}
 			set

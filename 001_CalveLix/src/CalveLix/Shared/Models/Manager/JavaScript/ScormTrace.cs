@@ -32,7 +32,7 @@ namespace CalveLix.Shared.Models.Manager.JavaScript
         {
             get
             {
-                if (Trace != string.Empty && Trace != null)
+                if (Trace != string.Empty && Trace != null && ScormResultBase?.Result != null)
                 {
                     return JsonConvert.DeserializeObject<ScormResult>(ScormResultBase.Result);
                 }

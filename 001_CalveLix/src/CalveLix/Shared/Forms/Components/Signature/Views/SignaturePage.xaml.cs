@@ -33,7 +33,7 @@ namespace CalveLix.Shared.Forms.Components.Signature.Views
 
 		private async void SaveClicked(object sender, EventArgs e)
 		{
-			var img = await sig_view.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Jpeg, Color.Black, Color.White, true, true);
+			using var img = await sig_view.GetImageStreamAsync(SignaturePad.Forms.SignatureImageFormat.Jpeg, Color.Black, Color.White, true, true);
 			var fname = DateTime.Now.ToString("yyyyMMddHHmmss") + "_Sign.jpg";
 
 
