@@ -144,8 +144,7 @@ namespace Manager.Tests
             AppHost.Start();
             var message = "J17 " + Guid.NewGuid();
             Launcher.Run(() => DependencyService.Get<ILoggerException>().LogErrors("AccountTests", "J17", message, new InvalidOperationException("broken"), "at J17"));
-            var log = Path.Combine(AppHost.DataDir, "external", "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log");
-            var text = File.ReadAllText(log);
+            var text = File.ReadAllText(AppHost.LogFile);
             Assert.Contains("Log Level: Error", text);
             Assert.Contains(message + " broken", text);
             Assert.Contains("Stack Trace: at J17", text);

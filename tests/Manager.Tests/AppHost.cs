@@ -23,6 +23,8 @@ namespace Manager.Tests
         public static readonly string DataDir = Path.Combine(Path.GetTempPath(), "manager-tests-" + Environment.ProcessId);
         static Process _server;
         public static string Url { get; private set; }
+        /// <summary>The app's log file for today.</summary>
+        public static string LogFile => Path.Combine(DataDir, "external", "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log");
 
         // The tests block while the app works; pool threads to spare let the app's background work (the start-up sync) begin at once, as on a device.
         static AppHost() => System.Threading.ThreadPool.SetMinThreads(16, 16);

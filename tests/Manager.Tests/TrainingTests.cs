@@ -185,7 +185,7 @@ namespace Manager.Tests
             var pass = Newtonsoft.Json.Linq.JObject.Parse(Message("Finish (pass)"));
             pass["Data"]["Trace"] = "{\"cmi.suspend_data\":\"{\\\"_isComplete\\\":true\"}";
             Send(pass.ToString());
-            Assert.True(Launcher.WaitFor(() => File.ReadAllText(Path.Combine(AppHost.DataDir, "external", "Logs", DateTime.Now.ToString("yyyyMMdd") + ".log")).Contains("DataFromJavascript")));
+            Assert.True(Launcher.WaitFor(() => File.ReadAllText(AppHost.LogFile).Contains("DataFromJavascript")));
             pass = Newtonsoft.Json.Linq.JObject.Parse(Message("Finish (pass)"));
             pass["Data"]["Authorization"] = Guid.NewGuid();
             Send(pass.ToString());
