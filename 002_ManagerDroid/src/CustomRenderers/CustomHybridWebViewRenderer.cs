@@ -40,9 +40,9 @@ namespace Manager.Droid.CustomRenderers
                 // The element's script and the adapter are joined after the "javascript: " prefix.
                 Control.SetWebViewClient(new JavascriptWebViewClient("javascript: " + customHybridWebView.JavaScript + JavascriptAdapterFunctionScript));
                 Control.AddJavascriptInterface(new JsBridge(this), "jsBridge");
-                (e.NewElement as CustomHybridWebView).GoBackEventListener += (sender, args) =>
+                customHybridWebView.GoBackEventListener += (sender, args) =>
                 {
-                    ((CustomHybridWebView)e.NewElement).CanGoBack = Control.CanGoBack();
+                    customHybridWebView.CanGoBack = Control.CanGoBack();
                     Control.GoBack();
                 };
 

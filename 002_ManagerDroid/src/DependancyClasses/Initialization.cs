@@ -49,7 +49,7 @@ namespace Manager.Droid.DependancyClasses
             Batteries_V2.Init();
 
             // The bundled copy is made only when no file exists, so existing local data is kept.
-            if (!System.IO.File.Exists(AppSettings.DbPath))
+            if (!File.Exists(AppSettings.DbPath))
             {
                 CreateDB();
             }
