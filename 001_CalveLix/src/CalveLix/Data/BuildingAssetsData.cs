@@ -196,11 +196,11 @@ namespace CalveLix.Data
     /// <param name="assetTypeName">Asset type name.</param>
     public static int GetAssetTypeCount(int buildingID, int assetTypeID, string assetTypeName)
     {
-      string total = $"SELECT IFNULL(MAX(CAST(SUBSTR(Name, LENGTH(at.AssetTypeName) + 1) AS INT)), 0) " +
+      string query = $"SELECT IFNULL(MAX(CAST(SUBSTR(Name, LENGTH(at.AssetTypeName) + 1) AS INT)), 0) " +
         $" FROM Asset a LEFT JOIN Asset_Type at ON at.AssetTypeID = a.AssetTypeID " +
         $" WHERE BuildingId = {buildingID} AND a.AssetTypeId = {assetTypeID}";
 
-      int count = DataService.ExecuteScalar<int>(total);
+      int count = DataService.ExecuteScalar<int>(query);
 
       return count;
     }

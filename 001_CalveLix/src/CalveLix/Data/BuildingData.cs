@@ -14,8 +14,7 @@ namespace CalveLix.Data
         {
             try
             {
-                var statement = DataService.ReadByPrimaryId<Building>(id);
-                return statement;
+                return DataService.ReadByPrimaryId<Building>(id);
             }
             catch
             {
@@ -30,19 +29,19 @@ namespace CalveLix.Data
 
         public static void UpdateTaskComments(string entityId, string comments)
         {
-            var taskComment = GetTaskByEntityId(entityId);
-            if (taskComment == null) return;
-            taskComment.CompletionComment = comments;
-            DataService.ExecuteUpdate(taskComment);
+            var task = GetTaskByEntityId(entityId);
+            if (task == null) return;
+            task.CompletionComment = comments;
+            DataService.ExecuteUpdate(task);
         }
 
         public static void UpdateTaskSignature(string entityId, string signedPerson, string signatureBase64)
         {
-            var taskSignature = GetTaskByEntityId(entityId);
-            if (taskSignature == null) return;
-            taskSignature.SignedPerson = signedPerson;
-            taskSignature.SignatureBase64 = signatureBase64;
-            DataService.ExecuteUpdate(taskSignature);
+            var task = GetTaskByEntityId(entityId);
+            if (task == null) return;
+            task.SignedPerson = signedPerson;
+            task.SignatureBase64 = signatureBase64;
+            DataService.ExecuteUpdate(task);
         }
 
         public static void UpdateStartAudit(string startAudit, int taskStatusID, int entityID)

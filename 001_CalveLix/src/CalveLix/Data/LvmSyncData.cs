@@ -38,7 +38,7 @@ namespace CalveLix.Data
             var groupByBuilding = download.Tasks.AsEnumerable().GroupBy(x => x.MappedAssetEntity.Asset.Building.BuildingEntityID);
             foreach (var groupBuild in groupByBuilding)
             {
-                DataService.ExecuteNonQuery($@"INSERT OR IGNORE INTO Map_Entity (EntityID, AssetID, EntityType, BuildingID) VALUES ({groupBuild.Key}, {0}, 'B', '{groupBuild.FirstOrDefault().MappedAssetEntity.Asset.Building.BuildingID}');");
+                DataService.ExecuteNonQuery($@"INSERT OR IGNORE INTO Map_Entity (EntityID, AssetID, EntityType, BuildingID) VALUES ({groupBuild.Key}, 0, 'B', '{groupBuild.FirstOrDefault().MappedAssetEntity.Asset.Building.BuildingID}');");
             }
 
             foreach (var mapTaskObs in download.MapTaskObservations)
@@ -78,9 +78,9 @@ namespace CalveLix.Data
                 DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Sample (SampleID, AnalysisTypeID, AssetID, SampleResultID, DateOfResult, DateofSample) VALUES ({assetSample.SampleID}, {assetSample.AnalysisTypeID},{assetSample.AssetID}, {assetSample.SampleResultID}, '{assetSample.DateOfResult}','{assetSample.DateOfSample}');");
             }
 
-            foreach (var before in download.AssetType)
+            foreach (var assetType in download.AssetType)
             {
-                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Type (AssetTypeID, AssetTypeName, OrgID, AssetCategoryName, AssetCategoryID) VALUES ({before.AssetTypeID}, '{before.AssetTypeName.OverrideSingleQuote()}',{before.OrgID.DefaultSql()}, '{before.AssetCategoryName.OverrideSingleQuote()}', {before.AssetCategoryID.DefaultSql()});");
+                DataService.ExecuteNonQuery($"INSERT OR REPLACE INTO Asset_Type (AssetTypeID, AssetTypeName, OrgID, AssetCategoryName, AssetCategoryID) VALUES ({assetType.AssetTypeID}, '{assetType.AssetTypeName.OverrideSingleQuote()}',{assetType.OrgID.DefaultSql()}, '{assetType.AssetCategoryName.OverrideSingleQuote()}', {assetType.AssetCategoryID.DefaultSql()});");
             }
 
             foreach (var assetArea in download.AssetArea)
@@ -108,12 +108,12 @@ namespace CalveLix.Data
         #endregion
         public static int[] GetTaskIds()
         {
-            var returnTaskIds = DataService.ExecuteQuery<TaskTable>("SELECT * FROM Task");
+            var tasks = DataService.ExecuteQuery<TaskTable>("SELECT * FROM Task");
 
-            if (returnTaskIds == null)
-                returnTaskIds = new List<TaskTable>();
+            if (tasks == null)
+                tasks = new List<TaskTable>();
 
-            return returnTaskIds.Select(x => x.TaskID).ToArray();
+            return tasks.Select(x => x.TaskID).ToArray();
         }
 
         public object GetUploadItem(int id)
@@ -550,30 +550,30 @@ namespace CalveLix.Data
             {
                 switch (response.TaskStatusID)
                 {
-                    case 3:
-                        return 3;
-                    case 2:
+                    case (int)TaskStatus.CompletedWithNoAccess:
+                        return (int)TaskStatus.CompletedWithNoAccess;
+                    case (int)TaskStatus.Completed:
                         complete += 1;
                         break;
-                    case 1:
-                        return 1;
-                    case 0:
+                    case (int)TaskStatus.Process:
+                        return (int)TaskStatus.Process;
+                    case (int)TaskStatus.NotStarted:
                         incomplete += 1;
                         break;
                 }
                 if (complete != 0 && incomplete != 0)
                 {
-                    return 1;
+                    return (int)TaskStatus.Process;
                 }
             }
 
             if (incomplete == responses.Count)
             {
-                return 0;
+                return (int)TaskStatus.NotStarted;
             }
             else
             {
-                return 2;
+                return (int)TaskStatus.Completed;
             }
         }
 

@@ -78,10 +78,10 @@ namespace CalveLix.Data
 
         public static bool CheckLatLangForBuilding(int entityId)
         {
-            var build = DataService.ExecuteScalar<string>($"SELECT LongLat FROM Building b INNER JOIN Map_Entity me ON b.BuildingID = me.BuildingID WHERE EntityID = {entityId} LIMIT 1");
+            var longLat = DataService.ExecuteScalar<string>($"SELECT LongLat FROM Building b INNER JOIN Map_Entity me ON b.BuildingID = me.BuildingID WHERE EntityID = {entityId} LIMIT 1");
             // Returns true when the fetched LongLat is null or empty as judged by IsNullOrEmpty,
             // so true means the building has no stored value.
-            return build.IsNullOrEmpty() ;
+            return longLat.IsNullOrEmpty() ;
         }
 
         public static bool DeletePhotoById(int photoId)

@@ -388,31 +388,31 @@ namespace CalveLix.Data
             {
                 switch (response.TaskStatusID)
                 {
-                    case 0:
+                    case (int)Models.TaskStatus.NotStarted:
                         notStarted++;
                         break;
-                    case 1:
-                        return 1;
-                    case 2:
+                    case (int)Models.TaskStatus.Process:
+                        return (int)Models.TaskStatus.Process;
+                    case (int)Models.TaskStatus.Completed:
                         completed++;
                         break;
-                    case 3:
-                        return 3;
+                    case (int)Models.TaskStatus.CompletedWithNoAccess:
+                        return (int)Models.TaskStatus.CompletedWithNoAccess;
                 }
 
                 if (completed != 0 && notStarted != 0)
                 {
-                    return 1;
+                    return (int)Models.TaskStatus.Process;
                 }
             }
 
             if (notStarted == responses.Count)
             {
-                return 0;
+                return (int)Models.TaskStatus.NotStarted;
             }
             else
             {
-                return 2;
+                return (int)Models.TaskStatus.Completed;
             }
         }
 

@@ -11,12 +11,12 @@ namespace CalveLix.Data.LMV
 {
     public static class LMVUtil
     {
-        public static void UpdateApplicationSettings(ApplicationSettings helper)
+        public static void UpdateApplicationSettings(ApplicationSettings settings)
         {
             // Values are formatted straight into the SQL, and a null GroupBy or CurrentOrg is
             // written as 0 through GetValueOrDefault.
             DataService.ExecuteNonQuery(string.Format("UPDATE ApplicationSettings SET Site = {0}, Area = {1}, Building = {2}, GroupBy = {3}, ExpandCollapse = {4}, CompleteTask = {5}, OrderBy = {6}, CurrentOrg = {7} WHERE ID = 1",
-                helper.Site, helper.Area, helper.Building, helper.GroupBy.GetValueOrDefault(), helper.ExpandCollapse, helper.CompleteTask, helper.OrderBy, helper.CurrentOrg.GetValueOrDefault()));
+                settings.Site, settings.Area, settings.Building, settings.GroupBy.GetValueOrDefault(), settings.ExpandCollapse, settings.CompleteTask, settings.OrderBy, settings.CurrentOrg.GetValueOrDefault()));
         }
 
         public static ApplicationSettings ApplicationSetting
