@@ -4,9 +4,9 @@ namespace System
 {
     public static class BooleanExtension
     {
-        public static string ToJson(this bool bl)
+        public static string ToJson(this bool value)
         {
-            return JsonConvert.SerializeObject(bl);
+            return JsonConvert.SerializeObject(value);
         }
 
     }

@@ -4,9 +4,9 @@ namespace System
 {
     public static class IntExtensions
     {
-        public static string ToJson(this int intt)
+        public static string ToJson(this int value)
         {
-            return JsonConvert.SerializeObject(intt);
+            return JsonConvert.SerializeObject(value);
         }
 
     }

@@ -27,12 +27,6 @@ namespace CalveLix.Shared.Api
         
         public async Task<ServiceResponse<object>> GetLatestTasksAsync(string lastSyncDate, int[] taskIds)
         {
-            var rawJson = new DownloadData
-            {
-                LastSyncDate = lastSyncDate,
-                TaskIDs = taskIds,
-            }.ConvertToJson();
-
             var list = new List<KeyValuePair<string, string>>();
             list.Add(new KeyValuePair<string, string>("LastSyncDate", lastSyncDate));
             foreach (var id in taskIds)

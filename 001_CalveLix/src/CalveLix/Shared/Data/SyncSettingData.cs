@@ -12,17 +12,14 @@ namespace CalveLix.Shared.Data
             get
             {
                 var settings = DataService.ExecuteQuery<SyncSettings>("SELECT AutoSync, WifiOnly, LastSyncDate, LastSyncDate AS LastSync, NotificationsEnabled, SyncFrequencyMins FROM SyncSettings WHERE ID = 1")[0];
+                try
                 {
-                    try
-                    {
-                        settings.LastSyncDate = string.IsNullOrEmpty(settings.LastSync) ? (DateTime?)null : DateTime.Parse(settings.LastSync);
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.LogException("SyncSettingData", "GetSyncSettings", ex.Message, ex, ex.StackTrace, false, true);
-                    }
+                    settings.LastSyncDate = string.IsNullOrEmpty(settings.LastSync) ? (DateTime?)null : DateTime.Parse(settings.LastSync);
                 }
-                ;
+                catch (Exception ex)
+                {
+                    Logger.LogException("SyncSettingData", "GetSyncSettings", ex.Message, ex, ex.StackTrace, false, true);
+                }
                 return settings;
             }
         }

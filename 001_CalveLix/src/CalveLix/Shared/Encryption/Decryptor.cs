@@ -46,7 +46,7 @@ namespace CalveLix.Shared.Encryption
             }
 
             var key = GenerateKey(components.Salt, keyPass);
-            byte[] encrypted = new byte[0];
+            byte[] decrypted = new byte[0];
 
             // The CTR branch passes the ciphertext through the same routine the encryptor uses to
             // produce it. An aesMode that matches neither case leaves the empty array, which gives
@@ -54,14 +54,14 @@ namespace CalveLix.Shared.Encryption
             switch (aesMode)
             {
                 case AesMode.CTR:
-                    encrypted = EncryptAesCtrLittleEndianNoPadding(components.Ciphertext, key, components.Iv);
+                    decrypted = EncryptAesCtrLittleEndianNoPadding(components.Ciphertext, key, components.Iv);
                     break;
                 case AesMode.CBC:
-                    encrypted = DecryptAesCbcPkcs7(components.Ciphertext, key, components.Iv);
+                    decrypted = DecryptAesCbcPkcs7(components.Ciphertext, key, components.Iv);
                     break;
             }
 
-            return Encoding.UTF8.GetString(encrypted);
+            return Encoding.UTF8.GetString(decrypted);
         }
 
         private byte[] DecryptAesCbcPkcs7(byte[] encrypted, byte[] key, byte[] iv)

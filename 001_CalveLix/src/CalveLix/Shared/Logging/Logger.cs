@@ -291,8 +291,8 @@ namespace CalveLix.Shared.Logging
             long lFileSize = info.Length;
             // The long length is cast to int before dividing, giving whole kilobytes, so 300,000
             // bytes becomes 292.
-            int iProblem = (int)lFileSize / 1024;
-            if (iProblem >= COUNT_MAXLOGFILESIZE)
+            int fileSizeKb = (int)lFileSize / 1024;
+            if (fileSizeKb >= COUNT_MAXLOGFILESIZE)
             {
                 string DateString = DateTime.Now.ToString(FORMAT_DATEFILE);
                 int fileCount = Directory.GetFiles(AppSettings.LogFileDir, DateString + "*").Length;

@@ -22,7 +22,7 @@ namespace CalveLix.Shared.Api.IncidentManager
         private const string WEBMETHOD_GETNEWTASKCOUNT = "api/task/NewTaskCount/{0}";
         private const string WEBMETHOD_SENDCOMPLETED = "api/task/IncidentManager/SendCompleted";
         private const string WEB_REPORTJSONPARAM = "report={0}";
-        private const string WEB_REPORTASSETAUDITORURL = "Pages/IncidentReporting/Index.aspx";
+        private const string WEB_REPORTINCIDENTURL = "Pages/IncidentReporting/Index.aspx";
 
         public async Task<ServiceResponse<object>> GetLatestTasksAsync(string lastSyncDate, int[] taskIds)
         {
@@ -49,7 +49,7 @@ namespace CalveLix.Shared.Api.IncidentManager
             // data follows "report=" form-encoded, so the encoded text is all ASCII.
             var postData = Encoding.ASCII.GetBytes(string.Format(WEB_REPORTJSONPARAM, WebUtility.UrlEncode(data)));
 
-            var request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTASSETAUDITORURL);
+            var request = (HttpWebRequest)WebRequest.Create(AppSettings.FileViewerUrl + WEB_REPORTINCIDENTURL);
             request.Method = "POST";
             request.ContentType = "application/x-www-form-urlencoded";
 
