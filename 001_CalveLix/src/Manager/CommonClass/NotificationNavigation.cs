@@ -59,7 +59,7 @@ namespace Manager.CommonClass
                             _notification.AdditionalData = response.Result.AdditionalData;
                             _notification.NotificationId = response.Result.NotificationId;
                         }
-                        else if (!response.Success && response.ErrorCode == 2831)
+                        else if (!response.Success && response.ErrorCode == CalveLix.Constants.API_ERRCODE_NOTIFICATIONPERMISSION)
                         {
                             _isAllowNavigation = false;
                             // Access denied.
@@ -158,11 +158,11 @@ namespace Manager.CommonClass
                         break;
 
                     case NotificationType.Html:
-                        string url2 = _notification.AdditionalKeyValuePairs["HTML_URL"].Replace("[URL_Manager]", AppSettings.AppSpecificConfig.ManagerUrl);
+                        string htmlUrl = _notification.AdditionalKeyValuePairs["HTML_URL"].Replace("[URL_Manager]", AppSettings.AppSpecificConfig.ManagerUrl);
                         WebViewPage.IsShowLoading = false;
 
                         MainMasterDetailPage.PushPageAction?.Invoke(new WebViewPage());
-                        WebViewPageViewModel.WebDataLoadAction?.Invoke(title, url2);
+                        WebViewPageViewModel.WebDataLoadAction?.Invoke(title, htmlUrl);
 
                         break;
 
@@ -298,8 +298,7 @@ namespace Manager.CommonClass
                 }
                 else
                 {
-                    string htmlSource2 = await GetHtmlSource(notification);
-                    htmlSource = htmlSource2;
+                    htmlSource = await GetHtmlSource(notification);
                 }
             }
             catch (Exception ex)

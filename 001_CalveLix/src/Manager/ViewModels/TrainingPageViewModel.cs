@@ -473,7 +473,7 @@ namespace Manager.ViewModels
                 StatusList.Add(new Status { Key = "In Progress", Value = true, Image = "checkedBox.png" });
                 StatusList.Add(new Status { Key = "Completed", Value = true, Image = "checkedBox.png" });
 
-                List<ToolbarItemModel> l = new List<ToolbarItemModel>
+                List<ToolbarItemModel> menuItems = new List<ToolbarItemModel>
                             {
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Course Title", Order= x => x.CourseTitle},
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Course Type", Order= x => x.CourseTypeName},
@@ -481,7 +481,7 @@ namespace Manager.ViewModels
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Completion Date", Order= x => !string.IsNullOrEmpty(x.CompletionDate) ? DateTime.ParseExact(x.CompletionDate, new[] { "dd/MM/yyyy", "dd/MM/yyyy HH:mm" }, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None) : DateTime.MinValue},
                                 new ToolbarItemModel{ImagePath= string.Empty, MenuText="Status", Order= x => x.Result }
                             };
-                MenuItems = new ObservableCollection<ToolbarItemModel>(l);
+                MenuItems = new ObservableCollection<ToolbarItemModel>(menuItems);
                 MenuItemsCopy = MenuItems;
 
                 ServiceResponse<IEnumerable<TrainingTable>> getMyTrainingResponse = await ManagerService.GetMyTrainingAsync();
@@ -494,8 +494,8 @@ namespace Manager.ViewModels
                         var courseIdsToClear = itemsSaved.Select(x => x.PropInt).Except(getMyTrainingResponse.Result.Select(x => x.CourseId));
                         foreach (var courseId in courseIdsToClear)
                         {
-                            var getCourseById = await ManagerService.GetIsCourseComplete(courseId);
-                            if (getCourseById.Success && getCourseById.Result == true)
+                            var isCompleteResponse = await ManagerService.GetIsCourseComplete(courseId);
+                            if (isCompleteResponse.Success && isCompleteResponse.Result == true)
                             {
                                 TrainingData.DeleteUploadItems(null, courseId);
                             }
@@ -509,8 +509,8 @@ namespace Manager.ViewModels
                 {
                     foreach (int courseId in items)
                     {
-                        var getCourseById = await ManagerService.GetIsCourseComplete(courseId);
-                        if (getCourseById.Success && getCourseById.Result == true)
+                        var isCompleteResponse = await ManagerService.GetIsCourseComplete(courseId);
+                        if (isCompleteResponse.Success && isCompleteResponse.Result == true)
                         {
                             TrainingData.DeleteUploadItems(null, courseId);
                         }

@@ -19,10 +19,10 @@ namespace Manager.Views
             {
                 InitializeComponent();
                 MainMasterDetailPageViewModel.ClearActions(true);
-                PresentAction = PresentAction + PresentPage;
-                PushPageAction = PushPageAction + (PushPage);
-                PopPageAction = PopPageAction + PopPage;
-                SwipeAction = SwipeAction + SwipeDrawer;
+                PresentAction += PresentPage;
+                PushPageAction += PushPage;
+                PopPageAction += PopPage;
+                SwipeAction += SwipeDrawer;
                 Detail = new NavigationPage(new NotificationPage());
                 IsPresented = false;
             }

@@ -183,11 +183,10 @@ namespace CalveLix.Shared.Forms.ViewModels
             try
             {
                 //test internet access
-                if ((int)AppSettings.SyncSettings.DeviceNetwork.GetNetworkState() == (int)NetworkState.NotReachable)
+                if (AppSettings.SyncSettings.DeviceNetwork.GetNetworkState() == NetworkState.NotReachable)
                 {
-                    // Both sides are cast to int so the device network state can be compared with
-                    // NetworkState. When the network is unreachable, only a long toast is shown
-                    // and the form keeps its state.
+                    // When the network is unreachable, only a long toast is shown and the form
+                    // keeps its state.
                     DependencyService.Get<INotification>().Alert("Cannot send password reminder at this time, please check internet connection", TSpan.TLong);
                     return;
                 }

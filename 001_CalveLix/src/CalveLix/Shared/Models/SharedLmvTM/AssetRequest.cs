@@ -149,7 +149,7 @@ namespace CalveLix.Shared.Models.SharedLmvTM
         public int TaskObsID { get; set; }
     }
 
-    public class ModelMenu : object
+    public class ModelMenu
     {
         public int ResourceId { get; set; }
 

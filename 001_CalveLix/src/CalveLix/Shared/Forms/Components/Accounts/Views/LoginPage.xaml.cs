@@ -21,7 +21,7 @@ namespace CalveLix.Shared.Forms.Components.Accounts.Views
             }
             catch (Exception e) {
 
-                DependencyService.Get<ILoggerException>().LogErrors("LoginPage", "LoginPage", (String)e.Message, e, (String)e.StackTrace, false, true);
+                DependencyService.Get<ILoggerException>().LogErrors("LoginPage", "LoginPage", e.Message, e, e.StackTrace, false, true);
             }
         }
     }
