@@ -212,7 +212,7 @@ namespace CalveLix.Shared.Forms.ViewModels
 
                 if (
                     !System.Text.RegularExpressions.Regex.Match(Email,
-                            @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$")
+                            CalveLix.Constants.REGEX_EMAIL)
                         .Success)
                 {
                     MsgColor = Color.FromHex("#FF2635");
